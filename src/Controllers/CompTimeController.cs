@@ -1,0 +1,76 @@
+using Sentry;
+using MiriRo.Services;
+using MiriRo.Helpers;
+using MiriRo.Models;
+
+namespace MiriRo.Controllers
+{
+    public static class CompTimeController
+    {
+        public static async Task<CompTimeModel> GetCompTime(int employeeID, bool refreshCache = false, bool clearCache = false)
+        {
+            string key = $"{nameof(GetCompTime)}";
+
+            try
+            {
+                if (clearCache)
+                {
+                    CacheHelper.ClearCache(key, Settings.EmployeeID);
+                    return new CompTimeModel { HasCompTime = false };
+                }
+
+                CompTimeModel? compTimeCached = CacheHelper.GetCache<CompTimeModel>(key, Settings.EmployeeID);
+
+                if (!CacheHelper.IsExpired(key, Settings.EmployeeID) && !refreshCache) return compTimeCached ?? new CompTimeModel { HasCompTime = false };
+
+                var resultLastOvertime = await RestService.GetAsync<CompTimeModel>($"{AppConfig.URICompTime}/{employeeID}");
+                if (resultLastOvertime.IsSuccess)
+                {
+                    CacheHelper.SaveCache(resultLastOvertime.Value, key, Settings.EmployeeID, 12);
+                    return resultLastOvertime.Value;
+                }
+
+                return compTimeCached ?? new CompTimeModel { HasCompTime = false };
+            }
+            catch (Exception ex)
+            {
+                MonitorHelper.TrackError(ex);
+                return new CompTimeModel { HasCompTime = false };
+            }
+        }
+
+        public static async Task<List<CompTimeEventModel>> GetCompTimeEvents(int employeeID, DateTime startDate, bool refreshCache = false, bool clearCache = false)
+        {
+            string key = $"{nameof(GetCompTimeEvents)}";
+
+            try
+            {
+                if (clearCache)
+                {
+                    CacheHelper.ClearCache(key, Settings.EmployeeID);
+                    return [];
+                }
+
+                List<CompTimeEventModel>? compTimeEventsCached = CacheHelper.GetCache<List<CompTimeEventModel>>(key, Settings.EmployeeID);
+
+                if (!CacheHelper.IsExpired(key, Settings.EmployeeID) && !refreshCache) return compTimeEventsCached ?? [];
+
+                ResultService<List<CompTimeEventModel>> resultCompTimeEvent = await RestService.GetAsync<List<CompTimeEventModel>>($"{AppConfig.URICompTimeEvents}?employeeID={employeeID}&startdate={startDate:yyyy-MM-dd}");
+
+                if (resultCompTimeEvent.IsSuccess)
+                {
+                    compTimeEventsCached = [.. resultCompTimeEvent.Value.OrderByDescending(tc => tc.BaseDate)];
+                    CacheHelper.SaveCache(compTimeEventsCached, key, Settings.EmployeeID, 12);
+                    return compTimeEventsCached;
+                }
+
+                return compTimeEventsCached ?? [];
+            }
+            catch (Exception ex)
+            {
+                MonitorHelper.TrackError(ex);
+                return [];
+            }
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using CommunityToolkit.Maui.Alerts;
+using CommunityToolkit.Maui.Core;
+
+namespace MiriRo.Helpers;
+
+public static class SnackbarHelper
+{
+    #region PUBLIC METHODS
+
+    /// <summary>
+    /// Defaults to a green success style; alert switches to red error colours. Runs on the main
+    /// thread and returns before the snackbar appears.
+    /// </summary>
+    public static void Show(string message, bool alert = false, int seconds = 5)
+    {
+        Microsoft.Maui.ApplicationModel.MainThread.BeginInvokeOnMainThread(async () =>
+        {
+            var bga = "TWSuccess200";
+            var bgb = "TWSuccess700";
+            var bga2 = Colors.GreenYellow;
+            var bga3 = Colors.DarkGreen;
+
+
+            if (alert)
+            {
+                bga = "TWError200";
+                bga2 = Colors.Red;
+                bgb = "TWError700";
+                bga3 = Colors.White;
+            }
+
+            var options = new SnackbarOptions
+            {
+                BackgroundColor =
+                    (Color)(Microsoft.Maui.Controls.Application.Current?.Resources[bga] ??
+                            bga2),
+                TextColor =
+                    (Color)(Microsoft.Maui.Controls.Application.Current?.Resources[bgb] ??
+                            bga3),
+                ActionButtonTextColor = Colors.Yellow,
+                CornerRadius = new CornerRadius(10),
+                Font = Microsoft.Maui.Font.SystemFontOfSize(18)
+            };
+            // Empty action text and null action, so the snackbar shows no usable button and just
+            // times out after seconds.
+            await Snackbar.Make(message, null, "", TimeSpan.FromSeconds(seconds), options).Show();
+        });
+    }
+
+    #endregion
+}

@@ -1,0 +1,10 @@
+namespace MiriRo.Interfaces
+{
+    /// <summary>
+    /// Platform service that returns the device's time zone as a string.
+    /// </summary>
+    public interface ITimeZoneService
+    {
+        string GetTimeZone();
+    }
+}

@@ -1,0 +1,59 @@
+using CommunityToolkit.Mvvm.Messaging;
+using MiriRo.ViewModels;
+
+namespace MiriRo.Views
+{
+    public partial class RequestAttendancePage : ContentPage
+    {
+        private readonly RequestAttendanceViewModel _vm;
+
+        public RequestAttendancePage(RequestAttendanceViewModel vm)
+        {
+            InitializeComponent();
+            BindingContext = vm;
+            _vm = vm;
+            Title = MiriRo.Resources.LanguageResource.LanguageResource.RequestAttendanceTitle;
+            
+            // The messenger holds this page only weakly, so the registration by itself does not
+            // keep the page alive. Senders may publish from any thread.
+            WeakReferenceMessenger.Default.Register<ShowPopupMessage>(this, async (r, message) =>
+            {
+                // Popup creation and display touch UI elements, so off-thread messages are
+                // marshalled to the page's dispatcher first.
+                if (Dispatcher.IsDispatchRequired)
+                {
+                    Dispatcher.Dispatch(async () =>
+                    {
+                        PopUpPage popup = new PopUpPage(message.Title, message.Content);
+                        await popup.ShowAsync();
+                    });
+                }
+                else
+                {
+                    PopUpPage popup = new PopUpPage(message.Title, message.Content);
+                    await popup.ShowAsync();
+                }
+            });
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            // Queued rather than awaited, so OnAppearing returns immediately; LoadData runs on the
+            // UI thread at least 300 ms later.
+            Dispatcher.Dispatch(async () =>
+            {
+                await Task.Delay(300);
+                _vm.LoadData();
+            });
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            // Registration happens only in the constructor.
+            WeakReferenceMessenger.Default.Unregister<ShowPopupMessage>(this);
+        }
+    }
+}
