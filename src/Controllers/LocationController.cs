@@ -16,7 +16,7 @@ public static class LocationController
     /// <param name="lat">Latitude</param>
     /// <param name="lon">Longitude</param>
     /// <returns>Address details of the location, or null when none is found</returns>
-    public static async Task<LocationModel> GetAddressAsync(double lat, double lon)
+    public static async Task<AddressModel> GetAddressAsync(double lat, double lon)
     {
         // Any geocoding failure, such as no service or no network, yields null rather than an
         // exception to the caller.
@@ -34,7 +34,7 @@ public static class LocationController
             // City is taken from SubAdminArea rather than Locality. Missing parts render as empty
             // text, e.g. ", 12 - X - Y - Z" when the street is unknown.
             return placemark != null
-                ? new LocationModel
+                ? new AddressModel
                 {
                     HasAddress = true,
                     StreetName = placemark.Thoroughfare,

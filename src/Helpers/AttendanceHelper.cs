@@ -34,7 +34,7 @@ namespace MiriRo.Helpers
             {
                 EmployeeID = employeeID,
                 BaseDate = baseDate,
-                RuleTypeID = (int)payrollruletype.Varied,
+                RuleTypeID = (int)PayrollRuleType.Varied,
                 PayrollRuleTitle = "Não definida",
                 RuleDayTitle = "Não definida",
                 FlexibleLunch = true,
@@ -196,7 +196,7 @@ namespace MiriRo.Helpers
 
             // Varied rules have no fixed exit, so the cutoff is the next-day time, 05:00 by
             // default.
-            if (lRule.RuleTypeID == (int)payrollruletype.Varied)
+            if (lRule.RuleTypeID == (int)PayrollRuleType.Varied)
             {
                 return today.Add(lNextDay);
             }
@@ -295,7 +295,7 @@ namespace MiriRo.Helpers
                     SyncGUID = Settings.SyncGUID,
                     EventDateTime = now,
                     BaseDate = now.Date,
-                    ApproveStatusID = (int)approvestatus.Approved,
+                    ApproveStatusID = (int)ApproveStatus.Approved,
                     AppVersion = FunctionsHelper.Truncate("BelsaTec " + AppConfig.AppVersionFull(), 200),
                     TWAuthenticationID = TWAuthentication.Facial
                 };
@@ -346,7 +346,7 @@ namespace MiriRo.Helpers
             // When the caller gives no time, the online time is used instead of the device clock.
             if (eventDateTime == null)
             {
-                var (dateTimeOnline, error) = await TimeCheckHelper.OnlineDateTimeNowAsync(employeeID);
+                var (dateTimeOnline, _, error) = await TimeCheckHelper.OnlineDateTimeNowAsync(employeeID);
                 eventDateTime = dateTimeOnline;
             }
 
@@ -364,7 +364,7 @@ namespace MiriRo.Helpers
                 Longitude = geolocation.Longitude,
                 Accuracy = geolocation.Accuracy,
                 SyncGUID = Settings.SyncGUID,
-                ApproveStatusID = (int)approvestatus.Approved,
+                ApproveStatusID = (int)ApproveStatus.Approved,
                 AppVersion = FunctionsHelper.Truncate(AppConfig.AppVersionFull(), 200)
             };
 
@@ -378,7 +378,7 @@ namespace MiriRo.Helpers
             var lResultRegisterAtt = AttendanceController.RegistryAttendance(attendance, geolocation, address);
             if (!lResultRegisterAtt.IsSuccess)
             {
-                return ResultService<AttendanceModel>.ShowPopUp("", lResultAccess.ErrorMessage, LanguageResource.OkGotIt, "");
+                return ResultService<AttendanceModel>.ShowPopUp("", lResultRegisterAtt.ErrorMessage, LanguageResource.OkGotIt, "");
             }
 
             await ActivityController.EndActivityAsync("", attendance.EventDateTime);
@@ -433,7 +433,7 @@ namespace MiriRo.Helpers
             }
 
             var statusCamera = await PermissionsHelper.CheckCameraAsync();
-            if (statusCamera != PermissionStatus.Granted)
+            if (statusCamera != (int)PermissionStatus.Granted)
             {
                 return ResultService.ShowPopUp(LanguageResource.GivePermission, LanguageResource.AccessCamera, "", "");
             }

@@ -160,12 +160,12 @@ public static class FunctionsHelper
         }
     }
 
-    public static string RemoveQuotation(string? value)
+    public static string RemoveQuotation(this string? value)
     {
         return value == null ? string.Empty : value.Replace("\"", "");
     }
 
-    public static string ConvertBR(string? value)
+    public static string ConvertBR(this string? value)
     {
         if (value == null)
         {

@@ -173,7 +173,7 @@ public static class GeolocationHelper
 
             try
             {
-                address = await Controllers.AddressController.GetAddressAsync(geolocation.Latitude.Value, geolocation.Longitude.Value);
+                address = await Controllers.LocationController.GetAddressAsync(geolocation.Latitude.Value, geolocation.Longitude.Value);
                 if (address == null)
                 {
                     _lastAddress = new()

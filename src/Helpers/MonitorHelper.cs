@@ -10,7 +10,7 @@ public static class MonitorHelper
     /// Without extra data the event goes out at the SDK's default level, so sentryLevel applies
     /// only when additionalData is non-null.
     /// </summary>
-    public static void TrackError(Exception ex, Dictionary<string, string>? additionalData = null, SentryLevel sentryLevel = SentryLevel.Error)
+    public static void TrackError(this Exception ex, Dictionary<string, string>? additionalData = null, SentryLevel sentryLevel = SentryLevel.Error)
     {
         if (additionalData == null)
         {

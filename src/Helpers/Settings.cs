@@ -313,7 +313,7 @@ public static class Settings
     /// 0 clears the current employee's settings; any other ID loads them from the local database.
     /// An unknown ID changes nothing.
     /// </summary>
-    public static void LoadEmployeeSettings(int employeeID)
+    public static void LoadEmployeeSettings(int employeeID = 0)
     {
         if (employeeID == 0)
         {

@@ -51,7 +51,7 @@ namespace MiriRo.ViewModels
                 if (resultService.IsSuccess == true)
                     await Shell.Current.GoToAsync("..");
                 else
-                    PopupHelper.Show(title: "Erro", msg: resultService.ErrorMessage);
+                    PopupHelper.Show(title: "Erro", content: resultService.ErrorMessage);
             }
             catch (Exception ex)
             {

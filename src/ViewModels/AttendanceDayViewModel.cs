@@ -178,7 +178,7 @@ namespace MiriRo.ViewModels
                 IsRefreshing = true;
                 // Replaces the shared cache with a 31-unit window for the employee, which other
                 // screens reading the cache also see.
-                App.AttendancesCache = await AttendanceController.GetAttendances(employeeID: Settings.EmployeeID, window: 31, checkEvents: true);
+                App.AttendancesCache = await AttendanceController.GetAttendances(employeeID: Settings.EmployeeID, days: 31, refreshCache: true);
                 FilterAttendance();
             }
             catch (Exception ex)

@@ -76,7 +76,7 @@ public partial class AttendancesListViewModel : BaseViewModel
         }
         catch (Exception ex)
         {
-            MonitorHelper.TrackError(ex, level: Sentry.SentryLevel.Error);
+            MonitorHelper.TrackError(ex, sentryLevel: Sentry.SentryLevel.Error);
         }
         finally
         {

@@ -24,5 +24,13 @@ namespace MiriRo.ViewModels
         {
             WeakReferenceMessenger.Default.Send(new MessengerNotificationService(message));
         }
+
+        /// <summary>
+        /// Asks the screen on show (it registers for ShowPopupMessage) to open a popup.
+        /// </summary>
+        protected static void ShowPopup(string title, string content)
+        {
+            WeakReferenceMessenger.Default.Send(new ShowPopupMessage(title, content));
+        }
     }
 }

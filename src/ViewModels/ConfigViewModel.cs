@@ -90,7 +90,7 @@ public partial class ConfigViewModel : BaseViewModel
         // TimeDate is set, and errors here bypass their catch blocks.
         MainThread.BeginInvokeOnMainThread(async () =>
         {
-            var (res, _) = await TimeCheckHelper.OnlineDateTimeNowAsync(Settings.EmployeeID);
+            var (res, _, _) = await TimeCheckHelper.OnlineDateTimeNowAsync(Settings.EmployeeID);
             TimeDate = res;
         });
     }

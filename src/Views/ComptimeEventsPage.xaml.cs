@@ -19,7 +19,7 @@ public partial class ComptimeEventsPage : ContentPage
         InitializeComponent();
         BindingContext = vm;
         // Title comes from the localized resource, so it follows the device language.
-        Title = Resources.LanguageResource.LanguageResource.CompTime;
+        Title = MiriRo.Resources.LanguageResource.LanguageResource.CompTime;
     }
 
 }
