@@ -41,6 +41,14 @@ public static class MauiProgram
                 fonts.AddFont("FontAwesome5Pro-Light-300.otf", "FA");
             });
 
+        // Shell builds each page through dependency injection, so every page and view model is
+        // registered; transient, since view models such as HomeViewModel own a timer.
+        foreach (var type in typeof(MauiProgram).Assembly.GetTypes().Where(t => !t.IsAbstract
+            && (t.IsSubclassOf(typeof(Page)) || t.IsSubclassOf(typeof(ViewModels.BaseViewModel)))))
+        {
+            builder.Services.AddTransient(type);
+        }
+
         return builder.Build();
     }
 }

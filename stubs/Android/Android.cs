@@ -1,7 +1,6 @@
 // Stand-in for Mono.Android, AndroidX.AppCompat and Java.IO: only the members the app calls. The
-// phone's system settings (automatic time, Android ID, screen rotation, build tags) are read from
-// the Preferences that the host was given (keys AutoTime, AutoTimeZone, AndroidId, Rotation,
-// BuildTags); Java.IO.File looks at this machine's file system.
+// phone's system settings come from the Preferences the host was given (AutoTime, AutoTimeZone: 1
+// unless 0; AndroidId; Rotation in degrees; BuildTags); Java.IO.File looks at this machine's files.
 using System.Runtime.CompilerServices;
 using Android.Content.Res;
 using Microsoft.Maui.Storage;
@@ -23,7 +22,6 @@ namespace Android.App
 
     public class Application : Content.Context
     {
-        /// <summary>The application's context (set when the app object is made).</summary>
         public static Content.Context Context { get; protected set; } = new Content.Context();
 
         public virtual void OnCreate() { }
@@ -65,7 +63,7 @@ namespace Android.Content.PM
         SmallestScreenSize = 0x800, Density = 0x1000,
     }
 
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, Sensor = 4, SensorPortrait = 7 }
+    public enum ScreenOrientation { Unspecified = -1, Portrait = 1, SensorPortrait = 7 }
 }
 
 namespace Android.Content.Res
@@ -111,7 +109,6 @@ namespace Android.OS
         public static class VERSION
         {
             public static BuildVersionCodes SdkInt => BuildVersionCodes.UpsideDownCake;
-            public static string Release => "14";
         }
     }
 }
@@ -124,7 +121,6 @@ namespace Android.Provider
         {
             public const string AutoTime = "AutoTime", AutoTimeZone = "AutoTimeZone";
 
-            /// <summary>Automatic time and time zone are on (1) unless a setting says 0.</summary>
             public static int GetInt(Content.ContentResolver resolver, string name) => Preferences.Get(name, 1);
         }
 
@@ -150,8 +146,7 @@ namespace Android.Runtime
 
         private static readonly ConditionalWeakTable<object, ColorStateList> Tints = new();
 
-        // On net10.0 a handler's PlatformView is a plain object; this gives it the Android view's
-        // tint, kept per view.
+        // On net10.0 a handler's PlatformView is a plain object: it gets the Android view's tint.
         extension(object view)
         {
             public ColorStateList BackgroundTintList
@@ -179,7 +174,6 @@ namespace Android.Views
 
     public class Display : Java.Lang.Object
     {
-        /// <summary>The setting Rotation in degrees (0, 90, 180, 270); 0 by default.</summary>
         public SurfaceOrientation Rotation => (SurfaceOrientation)(Preferences.Get("Rotation", 0) / 90 % 4);
     }
 
@@ -194,8 +188,8 @@ namespace AndroidX.AppCompat.App
 {
     public static class AppCompatDelegate
     {
-        public const int ModeNightFollowSystem = -1, ModeNightNo = 1, ModeNightYes = 2;
-        public static int DefaultNightMode { get; set; } = ModeNightFollowSystem;
+        public const int ModeNightNo = 1;
+        public static int DefaultNightMode { get; set; } = -1;
     }
 }
 

@@ -1,12 +1,10 @@
 // Stand-in for the Android implementations of MAUI Essentials (Microsoft.Maui.Essentials'
-// Android build), which plain net10.0 lacks; Phone installs them through each class's internal
+// Android build) and of Controls' font named sizes, which plain net10.0 lacks; Phone installs them through each class's internal
 // SetDefault/SetCurrent. What a device would sense comes from the Preferences the host was given:
 // GPS=lat,lon[,accuracy], GPSMock=true, Address=street|number|district|city|state|postal code|
 // country|country code, Internet=off, CameraPicture=<jpeg> (camera), PickFile=<file> (file and
-// photo pickers), Rotation=<degrees>, AppVersion. FileResult.OpenReadAsync, which the plain build
-// cannot do, is given Android's file opening through Lib.Harmony.
+// photo pickers), Rotation=<degrees>, AppVersion.
 using System.Globalization;
-using System.Reflection;
 using System.Text.Json;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;
@@ -60,31 +58,18 @@ internal sealed class PhonePreferences : IPreferences
         {
             if (!Store(sharedName).TryGetValue(key, out var text)) return defaultValue;
             try { return (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture); }
-            catch (FormatException) { return defaultValue; }
+            catch (Exception) { return defaultValue; }
         }
     }
 }
 
 internal sealed class PhoneFileSystem(string dataDir) : IFileSystem
 {
-    private static readonly Lazy<object> OpenReadPatch = new(() => new HarmonyLib.Harmony("Android.Phone").Patch(
-        typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.Instance | BindingFlags.NonPublic),
-        prefix: new HarmonyLib.HarmonyMethod(typeof(PhoneFileSystem), nameof(OpenRead))));
-
-    public PhoneFileSystem(string dataDir, bool install) : this(dataDir) => _ = OpenReadPatch.Value;
-
-    /// <summary>Android's FileBase.PlatformOpenReadAsync for a file path.</summary>
-    private static bool OpenRead(FileBase __instance, ref Task<Stream> __result)
-    {
-        __result = Task.FromResult<Stream>(File.OpenRead(__instance.FullPath));
-        return false;
-    }
-
     public string AppDataDirectory => Folder("files");
     public string CacheDirectory => Folder("cache");
     private string Folder(string name) => Directory.CreateDirectory(Path.Combine(dataDir, name)).FullName;
 
-    // The app package's files are those beside the app's assemblies.
+    // The app package's files: those beside the app's assemblies.
     public Task<Stream> OpenAppPackageFileAsync(string filename) =>
         Task.FromResult<Stream>(File.OpenRead(Path.Combine(AppContext.BaseDirectory, filename)));
 
@@ -97,7 +82,7 @@ internal sealed class PhoneDeviceInfo : IDeviceInfo
     public string Model => "Pixel 7";
     public string Manufacturer => "Google";
     public string Name => "Pixel 7";
-    public string VersionString => OS.Build.VERSION.Release;
+    public string VersionString => "14";
     public Version Version => new(14, 0);
     public DevicePlatform Platform => DevicePlatform.Android;
     public DeviceIdiom Idiom => DeviceIdiom.Phone;
@@ -128,20 +113,17 @@ internal sealed class PhoneConnectivity : IConnectivity
 internal sealed class PhoneGeolocation : IGeolocation
 {
     /// <summary>The fix from the setting GPS; without it location is off.</summary>
-    private static Location Fix()
+    private static Task<Location> Sense()
     {
-        var parts = Preferences.Get("GPS", "").Split(',', StringSplitOptions.RemoveEmptyEntries)
+        var p = Preferences.Get("GPS", "").Split(',', StringSplitOptions.RemoveEmptyEntries)
             .Select(p => double.Parse(p, CultureInfo.InvariantCulture)).ToArray();
-        if (parts.Length < 2) throw new FeatureNotEnabledException("Location is off (no GPS setting).");
-        return new Location(parts[0], parts[1], DateTimeOffset.Now)
-        {
-            Accuracy = parts.Length > 2 ? parts[2] : 10,
-            IsFromMockProvider = Preferences.Get("GPSMock", false),
-        };
+        return p.Length < 2 ? Task.FromException<Location>(new FeatureNotEnabledException("Location is off (no GPS setting)."))
+            : Task.FromResult(new Location(p[0], p[1], DateTimeOffset.Now)
+            { Accuracy = p.Length > 2 ? p[2] : 10, IsFromMockProvider = Preferences.Get("GPSMock", false) });
     }
 
-    public Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Fix());
-    public Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Task.FromResult(Fix());
+    public Task<Location> GetLastKnownLocationAsync() => Sense();
+    public Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Sense();
     public bool IsListeningForeground => false;
     public bool IsEnabled => Preferences.ContainsKey("GPS");
     public Task<bool> StartListeningForegroundAsync(GeolocationListeningRequest request) => Task.FromResult(false);
@@ -172,21 +154,20 @@ internal sealed class PhoneGeocoding : IGeocoding
 /// PickFile; without the setting the user cancels (null).</summary>
 internal sealed class PhonePicker : IMediaPicker, IFilePicker
 {
-    private static FileResult File(string setting) =>
-        Preferences.Get(setting, "") is { Length: > 0 } path ? new FileResult(path) : null;
+    private static Task<FileResult> File(string setting = "PickFile") =>
+        Task.FromResult(Preferences.Get(setting, "") is { Length: > 0 } path ? new FileResult(path) : null);
 
-    private static Task<List<FileResult>> Files(string setting) =>
-        Task.FromResult(File(setting) is { } file ? new List<FileResult> { file } : []);
+    private static async Task<List<FileResult>> Files() => await File() is { } file ? [file] : [];
 
     public bool IsCaptureSupported => true;
-    public Task<FileResult> CapturePhotoAsync(MediaPickerOptions options) => Task.FromResult(File("CameraPicture"));
-    public Task<FileResult> PickPhotoAsync(MediaPickerOptions options) => Task.FromResult(File("PickFile"));
-    public Task<List<FileResult>> PickPhotosAsync(MediaPickerOptions options) => Files("PickFile");
-    public Task<FileResult> PickVideoAsync(MediaPickerOptions options) => Task.FromResult(File("PickFile"));
-    public Task<List<FileResult>> PickVideosAsync(MediaPickerOptions options) => Files("PickFile");
+    public Task<FileResult> CapturePhotoAsync(MediaPickerOptions options) => File("CameraPicture");
     public Task<FileResult> CaptureVideoAsync(MediaPickerOptions options) => Task.FromResult<FileResult>(null);
-    public Task<FileResult> PickAsync(PickOptions options) => Task.FromResult(File("PickFile"));
-    public async Task<IEnumerable<FileResult>> PickMultipleAsync(PickOptions options) => await Files("PickFile");
+    public Task<FileResult> PickPhotoAsync(MediaPickerOptions options) => File();
+    public Task<FileResult> PickVideoAsync(MediaPickerOptions options) => File();
+    public Task<FileResult> PickAsync(PickOptions options) => File();
+    public Task<List<FileResult>> PickPhotosAsync(MediaPickerOptions options) => Files();
+    public Task<List<FileResult>> PickVideosAsync(MediaPickerOptions options) => Files();
+    public async Task<IEnumerable<FileResult>> PickMultipleAsync(PickOptions options) => await Files();
 }
 
 internal sealed class PhoneDisplay : IDeviceDisplay
@@ -197,4 +178,15 @@ internal sealed class PhoneDisplay : IDeviceDisplay
         (DisplayRotation)(Preferences.Get("Rotation", 0) / 90 % 4 + 1));
 
     public event EventHandler<DisplayInfoChangedEventArgs> MainDisplayInfoChanged { add { } remove { } }
+}
+
+/// <summary>Android's named font sizes (sp), for Device.GetNamedSize.</summary>
+internal sealed class PhoneFontSizes : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+{
+    public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+    {
+        NamedSize.Micro => 10, NamedSize.Small => 14, NamedSize.Medium => 17, NamedSize.Large => 22,
+        NamedSize.Body or NamedSize.Subtitle => 16, NamedSize.Caption => 12, NamedSize.Header => 96, NamedSize.Title => 24,
+        _ => targetElementType == typeof(Label) || targetElementType == typeof(Button) ? 14 : 18,
+    };
 }

@@ -47,7 +47,6 @@ namespace Android.Graphics
         }
 
         public void Recycle() => Dispose();
-        public bool IsRecycled => Pixels == null;
 
         public void Dispose()
         {
@@ -79,12 +78,6 @@ namespace Android.Graphics
         public bool PostRotate(float degrees)
         {
             Value = SKMatrix.Concat(SKMatrix.CreateRotationDegrees(degrees), Value);
-            return true;
-        }
-
-        public bool PostScale(float sx, float sy)
-        {
-            Value = SKMatrix.Concat(SKMatrix.CreateScale(sx, sy), Value);
             return true;
         }
     }

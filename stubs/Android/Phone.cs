@@ -1,7 +1,6 @@
-// Stand-in for the Android phone itself (no Android type: what the OS and MAUI's Android handlers
-// do for an app): the main thread's loop, the device's Essentials, the window shown on the screen
-// (HostScreen), Shell presenting and the answers to alerts. The AndroidHost program and the tests
-// start an app through Phone.Start and run its main loop through Phone.RunUntil.
+// Stand-in for the phone itself (what Android and MAUI's Android handlers do for an app): the main
+// thread's loop, the device's Essentials, the window on the screen (HostScreen), Shell presenting and
+// the answers to alerts. AndroidHost and the tests start an app with Start and run it with RunUntil.
 using System.Reflection;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls.Internals;
@@ -12,6 +11,7 @@ using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Handlers;
 using Microsoft.Maui.Media;
 using Microsoft.Maui.Networking;
+using Window = Microsoft.Maui.Controls.Window;
 
 namespace Android.App;
 
@@ -23,7 +23,7 @@ public static class Phone
     /// <summary>The phone's folder: files/ (AppDataDirectory), cache/, preferences.json.</summary>
     public static string DataDir { get; private set; }
     public static Activity Activity { get; private set; }
-    public static Microsoft.Maui.Controls.Window Window { get; private set; }
+    public static Window Window { get; private set; }
     public static IServiceProvider Services => MauiApplication.Current?.Services;
 
     /// <summary>The page on the screen: the top modal page, else the Shell's (or NavigationPage's) current page.</summary>
@@ -57,6 +57,19 @@ public static class Phone
 
     public static void Run(TimeSpan time) => Loop.RunUntil(() => false, time);
 
+    /// <summary>Runs the main loop until the task ends (30 s at most): its result or exception.</summary>
+    public static void Wait(Task task, TimeSpan? timeout = null)
+    {
+        if (!RunUntil(() => task.IsCompleted, timeout ?? TimeSpan.FromSeconds(30))) throw new TimeoutException("The task did not end.");
+        task.GetAwaiter().GetResult();
+    }
+
+    public static T Wait<T>(Task<T> task, TimeSpan? timeout = null)
+    {
+        Wait((Task)task, timeout);
+        return task.Result;
+    }
+
     /// <summary>The app goes to the background and comes back (Android's onStop, onResume).</summary>
     public static void Resume()
     {
@@ -69,19 +82,20 @@ public static class Phone
         DataDir = Path.GetFullPath(dataDir ?? settings.GetValueOrDefault("DataDir") ?? Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "MiriRo.Phone"));
         Directory.CreateDirectory(DataDir);
-        Loop.Bind();
+        Loop.Reset();
         DispatcherProvider.SetCurrent(Loop);
+        PlatformPatches.Install();
         Internal(typeof(MainThread), "SetCustomImplementation", (Func<bool>)(() => !Loop.IsDispatchRequired), (Action<Action>)(a => Loop.Dispatch(a)));
-        Internal(typeof(Preferences), "SetDefault", new PhonePreferences(Path.Combine(DataDir, "preferences.json")));
-        Internal(typeof(FileSystem), "SetCurrent", new PhoneFileSystem(DataDir, install: true));
-        Internal(typeof(DeviceInfo), "SetCurrent", new PhoneDeviceInfo());
-        Internal(typeof(AppInfo), "SetCurrent", new PhoneAppInfo());
-        Internal(typeof(Connectivity), "SetCurrent", new PhoneConnectivity());
-        Internal(typeof(Geolocation), "SetDefault", new PhoneGeolocation());
-        Internal(typeof(Geocoding), "SetCurrent", new PhoneGeocoding());
-        Internal(typeof(MediaPicker), "SetDefault", new PhonePicker());
-        Internal(typeof(FilePicker), "SetDefault", new PhonePicker());
-        Internal(typeof(DeviceDisplay), "SetCurrent", new PhoneDisplay());
+        foreach (var (type, device) in new (Type, object)[]
+        {
+            (typeof(Preferences), new PhonePreferences(Path.Combine(DataDir, "preferences.json"))),
+            (typeof(FileSystem), new PhoneFileSystem(DataDir)), (typeof(DeviceInfo), new PhoneDeviceInfo()),
+            (typeof(AppInfo), new PhoneAppInfo()), (typeof(Connectivity), new PhoneConnectivity()),
+            (typeof(Geolocation), new PhoneGeolocation()), (typeof(Geocoding), new PhoneGeocoding()),
+            (typeof(MediaPicker), new PhonePicker()), (typeof(FilePicker), new PhonePicker()), (typeof(DeviceDisplay), new PhoneDisplay()),
+        })
+            Internal(type, type.GetMethod("SetDefault", BindingFlags.Static | BindingFlags.NonPublic) != null ? "SetDefault" : "SetCurrent", device);
+        DependencyService.RegisterSingleton<IFontNamedSizeService>(new PhoneFontSizes());
         foreach (var (key, value) in settings) Preferences.Set(key, value);
         foreach (var answer in settings.GetValueOrDefault("Answers", "").Split(',', StringSplitOptions.RemoveEmptyEntries))
             HostScreen.Answers.Enqueue(answer.Trim().ToLowerInvariant() is "yes" or "y" or "true" or "accept" or "ok");
@@ -92,13 +106,13 @@ public static class Phone
     private static void Internal(Type type, string method, params object[] args) =>
         type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, args);
 
-    /// <summary>The app's services plus the phone's answers to DisplayAlert/ActionSheet/Prompt, which
-    /// MAUI's AlertManager looks up by key (its delegate convention).</summary>
+    /// <summary>The app's services plus the phone's answers to alerts, which MAUI's AlertManager
+    /// looks up by key (its delegate convention).</summary>
     internal static IServiceProvider Wrap(IServiceProvider services) => new PhoneServices(services);
 
     /// <summary>What MAUI's Android window handler does: the window gets a handler holding the
     /// MauiContext, its pages are presented, and it goes through Android's start.</summary>
-    internal static void Show(Microsoft.Maui.Controls.Window window, IMauiContext context)
+    internal static void Show(Window window, IMauiContext context)
     {
         Window = window;
         var handler = new WindowHandler();
@@ -123,7 +137,7 @@ public static class Phone
         if (page == null) return;
         page.IsPlatformEnabled = true;
         // What the window does once its page has a platform view: modal navigation and alerts start.
-        typeof(Microsoft.Maui.Controls.Window).GetMethod("OnPageHandlerChanged", BindingFlags.Instance | BindingFlags.NonPublic)!
+        typeof(Window).GetMethod("OnPageHandlerChanged", BindingFlags.Instance | BindingFlags.NonPublic)!
             .Invoke(Window, [page, EventArgs.Empty]);
         if (page is Shell shell && Presented.Add(shell))
         {
@@ -142,42 +156,35 @@ public static class Phone
             ? state.Location.ToString() : null
         : null;
 
-    private static Task<bool> Alert(Page page, AlertArguments a)
-    {
-        HostScreen.Print("alert", $"{a.Title} | {a.Message} [{a.Accept}|{a.Cancel}]");
-        if (a.Accept == null) return Task.FromResult(false);
-        var accept = HostScreen.Answer();
-        HostScreen.Print("alert answer", accept ? a.Accept : a.Cancel);
-        return Task.FromResult(accept);
-    }
-
-    private static Task<string> ActionSheet(Page page, ActionSheetArguments a)
-    {
-        HostScreen.Print("sheet", $"{a.Title} | {string.Join(" | ", a.Buttons)} [{a.Destruction}|{a.Cancel}]");
-        var choice = HostScreen.Choose(a.Buttons.FirstOrDefault() ?? a.Cancel);
-        HostScreen.Print("sheet answer", choice);
-        return Task.FromResult(choice);
-    }
-
-    private static Task<string> Prompt(Page page, PromptArguments a)
-    {
-        HostScreen.Print("prompt", $"{a.Title} | {a.Message}");
-        var text = HostScreen.Choose(a.InitialValue);
-        HostScreen.Print("prompt answer", text);
-        return Task.FromResult(text);
-    }
-
     private sealed class PhoneServices(IServiceProvider services) : IKeyedServiceProvider
     {
         public object GetService(Type type) => services.GetService(type);
 
+        /// <summary>The question is printed; two-button alerts, action sheets and prompts take their
+        /// answer from HostScreen's queues (accept, the first button, the initial text when empty).</summary>
         public object GetKeyedService(Type type, object key) => key switch
         {
-            "Microsoft.Maui.Controls.DisplayAlert" => (Func<Page, AlertArguments, Task<bool>>)Alert,
-            "Microsoft.Maui.Controls.DisplayActionSheet" => (Func<Page, ActionSheetArguments, Task<string>>)ActionSheet,
-            "Microsoft.Maui.Controls.DisplayPrompt" => (Func<Page, PromptArguments, Task<string>>)Prompt,
+            "Microsoft.Maui.Controls.DisplayAlert" => (Func<Page, AlertArguments, Task<bool>>)((_, a) =>
+            {
+                HostScreen.Print("alert", $"{a.Title} | {a.Message} [{a.Accept}|{a.Cancel}]");
+                var accept = a.Accept != null && HostScreen.Answer();
+                if (a.Accept != null) HostScreen.Print("alert answer", accept ? a.Accept : a.Cancel);
+                return Task.FromResult(accept);
+            }),
+            "Microsoft.Maui.Controls.DisplayActionSheet" => (Func<Page, ActionSheetArguments, Task<string>>)((_, a) =>
+                Answer("sheet", $"{a.Title} | {string.Join(" | ", a.Buttons)} [{a.Destruction}|{a.Cancel}]", a.Buttons.FirstOrDefault() ?? a.Cancel)),
+            "Microsoft.Maui.Controls.DisplayPrompt" => (Func<Page, PromptArguments, Task<string>>)((_, a) =>
+                Answer("prompt", $"{a.Title} | {a.Message}", a.InitialValue)),
             _ => (services as IKeyedServiceProvider)?.GetKeyedService(type, key),
         };
+
+        private static Task<string> Answer(string kind, string question, string fallback)
+        {
+            HostScreen.Print(kind, question);
+            var choice = HostScreen.Choose(fallback);
+            HostScreen.Print(kind + " answer", choice);
+            return Task.FromResult(choice);
+        }
 
         public object GetRequiredKeyedService(Type type, object key) =>
             GetKeyedService(type, key) ?? throw new InvalidOperationException($"No service {type} for key {key}.");
@@ -207,6 +214,13 @@ internal sealed class MainLoop : SynchronizationContext, IDispatcherProvider, ID
     {
         main = Thread.CurrentThread;
         SetSynchronizationContext(this);
+    }
+
+    /// <summary>A new start: this thread is the main thread and nothing is queued.</summary>
+    public void Reset()
+    {
+        lock (queue) queue.Clear();
+        Bind();
     }
 
     public bool IsDispatchRequired => Thread.CurrentThread != main;
@@ -276,16 +290,11 @@ internal sealed class MainLoop : SynchronizationContext, IDispatcherProvider, ID
 
         public void Start()
         {
-            if (IsRunning) return;
+            if (!IsRunning) Schedule(++run);
             IsRunning = true;
-            Schedule(++run);
         }
 
-        public void Stop()
-        {
-            IsRunning = false;
-            run++;
-        }
+        public void Stop() => (IsRunning, run) = (false, run + 1);
 
         private void Schedule(int current) => loop.DispatchDelayed(Interval, () =>
         {
