@@ -21,7 +21,3 @@ public partial class AttendancesListPage : ContentPage { }
 public partial class AttendanceDayPage : ContentPage { }
 public partial class AttendanceRequestPage : ContentPage { }
 public partial class LogBookPage : ContentPage { }
-public partial class TimeCardListPage : ContentPage { }
-public partial class TimeCardPage : ContentPage { }
-public partial class TimeCardItemPage : ContentPage { }
-public partial class TimeCardSignPage : ContentPage { }

@@ -1,4 +1,3 @@
-using MiriRo.Attribute;
 using MiriRo.Models;
 using MiriRo.ViewModels;
 
@@ -6,6 +5,18 @@ namespace MiriRo.Views;
 
 public partial class TimeCardItemPage : ContentPage
 {
+    public TimeCardItemPage(TimeCardItemViewModel vm)
+    {
+        InitializeComponent();
+        BindingContext = vm;
+    }
+
+    protected override async void OnAppearing()
+    {
+        base.OnAppearing();
+        await ((TimeCardItemViewModel)BindingContext).LoadData();
+    }
+
     private DataTemplate CreateAllowanceRequestTemplate()
     {
         // The factory runs once per realized item, so every card gets its own view tree; bindings

@@ -5,25 +5,13 @@ using Microsoft.Maui.Graphics;
 using MiriRo.Resources.LanguageResource;
 using MiriRo.Services;
 using MiriRo.ViewModels;
+using static MiriRo.Views.TimeCardPage;
 
 namespace MiriRo.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TimeCardListPage : ContentPage
     {
         TimeCardListViewModel _parentViewModel;
-        public TimeCardListPage()
-        {
-            InitializeComponent();
-            _parentViewModel = new TimeCardListViewModel();
-            BackgroundColor = (Color)App.Current.Resources["AppBackgroundColor"];
-        }
-        public TimeCardListPage(TimeCardListViewModel parentViewModel)
-        {
-            InitializeComponent();
-            _parentViewModel = parentViewModel;
-            BackgroundColor = (Color)App.Current.Resources["AppBackgroundColor"];
-        }
 
         /// <summary>
         /// Page-level resources take precedence over application resources; a key found in neither

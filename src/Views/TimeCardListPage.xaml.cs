@@ -8,6 +8,7 @@ namespace MiriRo.Views
         public TimeCardListPage(TimeCardListViewModel vm)
         {
             InitializeComponent();
+            timeCards.ItemTemplate = CreateTimeCardItemTemplate();
             BindingContext = vm;
             // Title is read once at construction, so a later language change does not update it.
             Title = LanguageResource.TimeCard;

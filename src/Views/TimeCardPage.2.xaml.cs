@@ -5,12 +5,12 @@ using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;
 
 namespace MiriRo.Views;
-[Microsoft.Maui.Controls.Xaml.XamlCompilation (Microsoft.Maui.Controls.Xaml.XamlCompilationOptions.Compile)]
-[global::Microsoft.Maui.Controls.Xaml.XamlFilePath("Views/TimeCardPage.xaml")]
 public partial class TimeCardPage : global::Microsoft.Maui.Controls.ContentPage
 {
 	private sealed partial class ek
 	{
+		internal object root;
+
 		/// <summary>
 		/// Order matters: each path becomes one label, left to right, so the six pairs read IN then
 		/// OUT for each slot. Adding or removing a path changes the row's width.
@@ -60,17 +60,7 @@ public partial class TimeCardPage : global::Microsoft.Maui.Controls.ContentPage
 			var wageList = new CollectionView { BackgroundColor = Colors.Transparent };
 			wageList.SetBinding(ItemsView.ItemsSourceProperty, new Binding("WageItems"));
 			wageList.SelectionMode = SelectionMode.None;
-			var wageTemplate = new DataTemplate();
-			// The nested item template gets this card's new containers in front of the inherited
-			// parentValues, nearest first, and shares the same root so its own resource lookups
-			// resolve against the same page.
-			var wageItem = new el
-			{
-				parentValues = new object[] { wageTemplate, wageList, wageListContainer, content, border, container }
-					.Concat(parentValues).ToArray(),
-				root = root,
-			};
-			wageTemplate.LoadTemplate = wageItem.LoadDataTemplate;
+			var wageTemplate = CreateWageItemTemplate();
 			wageList.ItemTemplate = wageTemplate;
 			wageListContainer.Children.Add(wageList);
 			content.Children.Add(wageListContainer);

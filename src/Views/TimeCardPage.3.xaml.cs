@@ -5,7 +5,6 @@ using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Platform;
 using Syncfusion.Maui.Popup;
 using MiriRo.Models;
-using MiriRo.Scanners;
 using MiriRo.ViewModels;
 
 namespace MiriRo.Views;
@@ -13,7 +12,7 @@ public partial class TimeCardPage : ContentPage
 {
 	ResourceDictionary tempResource;
 
-	private DataTemplate CreateWageItemTemplate()
+	internal static DataTemplate CreateWageItemTemplate()
 	{
 		// The factory runs once per row, so each row gets its own grid and spans bound to that
 		// row's wage item.
@@ -70,11 +69,11 @@ public partial class TimeCardPage : ContentPage
 		});
 	}
 
-	private IMultiValueConverter FindMultiValueConverter(string key)
+	private static IMultiValueConverter FindMultiValueConverter(string key)
 	{
-		// Page resources are checked before application resources, so a page entry wins on a
-		// duplicate key. If Application.Current is null, the lookup throws.
-		if (Resources.TryGetValue(key, out var value) || (Application.Current?.Resources.TryGetValue(key, out value) ?? false))
+		// Static, so TimeCardListPage shares the template: only application resources are
+		// checked. If Application.Current is null, the lookup throws.
+		if (Application.Current?.Resources.TryGetValue(key, out var value) ?? false)
 			return (IMultiValueConverter)value;
 		throw new KeyNotFoundException($"StaticResource not found for key {key}");
 	}

@@ -12,9 +12,10 @@ public partial class TimeCardPage : ContentPage
         try
         {
             InitializeComponent();
+            timeCardItems.ItemTemplate = new DataTemplate(new ek { root = this }.LoadDataTemplate);
             // Set after InitializeComponent so the XAML bindings resolve against this view model.
             BindingContext = viewModel;
-            Title = AppLanguage.TimeCardTitle;
+            Title = LanguageResource.TimeCard;
         }
         catch (Exception ex)
         {
