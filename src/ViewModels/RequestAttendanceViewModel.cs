@@ -2,6 +2,8 @@ using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using MiriRo.Controllers;
+using MiriRo.DTOs;
+using MiriRo.Enum;
 using MiriRo.Helpers;
 using MiriRo.Models;
 using MiriRo.Resources.LanguageResource;
@@ -97,6 +99,9 @@ public partial class RequestAttendanceViewModel : BaseViewModel
 
     public ObservableCollection<AttendanceRequestReasonModel> RequestReason { get; set; }
     public ObservableCollection<AttendanceModel> Attendances { get; set; }
+    public ObservableCollection<AttendanceRequestReasonModel> Reasons { get => RequestReason; set => RequestReason = value; }
+    public AttendanceType? Type { get; set; }
+    public event Func<RequestAttendancePageParamsDTO, Task> SelectedRequestAttendanceRequest;
 
     [ObservableProperty]
     private bool _isBusyIndicator;

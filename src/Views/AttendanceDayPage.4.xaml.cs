@@ -88,17 +88,4 @@ public partial class AttendanceDayPage : ContentPage
         root.Children.Add(cardBorder);
         return root;
     }
-
-    private object FindResource(string key)
-    {
-        // Page resources are checked before application resources, so a page-level key with the
-        // same name overrides the app-wide one.
-        if (Resources != null && Resources.TryGetValue(key, out var value))
-            return value;
-        if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
-            return value;
-        // A missing key yields null, and the casts at the call sites then assign a null style or
-        // converter rather than throwing.
-        return null;
-    }
 }

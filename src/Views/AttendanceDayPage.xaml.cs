@@ -12,7 +12,7 @@ public partial class AttendanceDayPage : ContentPage
         BindingContext = vm;
         _vm = vm;
         // Title is read once at construction, so a later language switch won't update it.
-        Title = Resources.LanguageResource.LanguageResource.YourAttendances;
+        Title = MiriRo.Resources.LanguageResource.LanguageResource.YourAttendances;
     }
     
     protected override void OnAppearing()

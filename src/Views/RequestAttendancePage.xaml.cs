@@ -3,8 +3,7 @@ using CommunityToolkit.Mvvm.Input;
 using Syncfusion.Maui.Picker;
 using System.Collections.ObjectModel;
 using MiriRo.DTOs;
-using MiriRo.Enums;
-using MiriRo.Extensions;
+using MiriRo.Enum;
 using MiriRo.Helpers;
 using MiriRo.Models;
 using MiriRo.Resources.LanguageResource;
@@ -26,16 +25,6 @@ public partial class RequestAttendancePage : ContentPage
     public ObservableCollection<AttendanceRequestReasonModel> Reasons { get => (BindingContext as RequestAttendanceViewModel).Reasons; set => (BindingContext as RequestAttendanceViewModel).Reasons = value; }
     public AttendanceType? Type { get => (BindingContext as RequestAttendanceViewModel).Type; set => (BindingContext as RequestAttendanceViewModel).Type = value; }
     public ObservableCollection<AttendanceModel> Attendances { get => (BindingContext as RequestAttendanceViewModel).Attendances; set => (BindingContext as RequestAttendanceViewModel).Attendances = value; }
-
-    public RequestAttendancePage(RequestAttendanceViewModel viewModel)
-    {
-        InitializeComponent();
-
-        BindingContext = viewModel;
-        // The handler is attached in the constructor and never detached here, so it lives as long
-        // as the view model.
-        viewModel.SelectedRequestAttendanceRequest += ViewModel_SelectedRequestAttendanceRequest;
-    }
 
     /// <summary>
     /// Shell builds a new page for this route and hands the three values to it through the
@@ -378,4 +367,12 @@ public partial class RequestAttendancePage : ContentPage
     /// </summary>
     private static object GetResource(string key) =>
         Application.Current != null && Application.Current.Resources.TryGetValue(key, out var value) ? value : null;
+
+    private View LoadAttendanceTemplate()
+    {
+        var time = new Label { Padding = 5, FontSize = IdiomSize(16, 18) };
+        time.SetBinding(Label.TextProperty, new Binding("EventDateTime", stringFormat: "{0:HH:mm}"));
+        time.SetBinding(Label.TextColorProperty, new Binding("ApproveStatusID", converter: GetResource("ApproveStatusColor") as IValueConverter));
+        return time;
+    }
 }

@@ -13,6 +13,9 @@ namespace MiriRo.Views
             BindingContext = vm;
             _vm = vm;
             Title = MiriRo.Resources.LanguageResource.LanguageResource.RequestAttendanceTitle;
+            // The handler is attached in the constructor and never detached here, so it lives as long
+            // as the view model.
+            vm.SelectedRequestAttendanceRequest += ViewModel_SelectedRequestAttendanceRequest;
             
             // The messenger holds this page only weakly, so the registration by itself does not
             // keep the page alive. Senders may publish from any thread.

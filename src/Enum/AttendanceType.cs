@@ -1,0 +1,7 @@
+namespace MiriRo.Enum;
+
+public enum AttendanceType
+{
+    In,
+    Out
+}
