@@ -48,4 +48,19 @@ internal static class ActivationHelper
 			return false;
 		}
 	}
+
+	/// <summary>
+	/// AppShell builds its menu once, from the activation it finds: after an activation the
+	/// window gets a new AppShell, which then goes to the route.
+	/// </summary>
+	public static async Task RestartShellAsync(string route)
+	{
+		var window = Application.Current?.Windows.FirstOrDefault();
+		if (window != null)
+		{
+			window.Page = new AppShell();
+		}
+
+		await Shell.Current.GoToAsync(route);
+	}
 }

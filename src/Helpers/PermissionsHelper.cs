@@ -21,7 +21,7 @@ public static class PermissionsHelper
             if (locationStatus != 3)
             {
                 var result = await RequestLocationAsync();
-                if (result == PermissionStatus.Granted)
+                if (result != PermissionStatus.Granted)
                     return false;
             }
 
@@ -211,8 +211,8 @@ public static class PermissionsHelper
         try
         {
             var cameraStatus = await Permissions.CheckStatusAsync<Permissions.Camera>();
-            if (cameraStatus != PermissionStatus.Granted) await Permissions.RequestAsync<Permissions.Camera>();
-            return false;
+            if (cameraStatus != PermissionStatus.Granted) cameraStatus = await Permissions.RequestAsync<Permissions.Camera>();
+            return cameraStatus == PermissionStatus.Granted;
         }
         catch (Exception EX)
         {
@@ -230,15 +230,15 @@ public static class PermissionsHelper
     {
         try
         {
-            var locationStatus = await Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>();
-            if (locationStatus != PermissionStatus.Granted)
+            var storageStatus = await Permissions.CheckStatusAsync<Permissions.StorageRead>();
+            if (storageStatus != PermissionStatus.Granted)
                 await Permissions.RequestAsync<Permissions.StorageRead>();
         }
         catch (Exception EX)
         {
             var additionalData = new Dictionary<string, string>
             {
-                { "Stage", Settings.EmployeeID.ToString() }
+                { nameof(Settings.EmployeeID), Settings.EmployeeID.ToString() }
             };
             MonitorHelper.TrackError(EX, additionalData);
         }

@@ -301,7 +301,8 @@ public static class RestService
             }
             else
             {
-                return response != null? ResultService<TResult>.Failure($"Error: {response.StatusCode}, Message: {response.ErrorMessage}") : ResultService<TResult>.Failure("error not identified");
+                // The server's sentence when it gave one (as PostAsync does), else the library's error.
+                return response != null ? ResultService<TResult>.Failure((!string.IsNullOrWhiteSpace(response.Content) ? response.Content : response.ErrorMessage).RemoveQuotation().ConvertBR()) : ResultService<TResult>.Failure("error not identified");
             }
         }
         catch (HttpRequestException httpEx)

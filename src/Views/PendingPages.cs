@@ -2,17 +2,6 @@
 // line goes when its page lands.
 namespace MiriRo.Views;
 
-public partial class ActivationPage : ContentPage { }
-public partial class ActivationPersonalDocumentPage : ContentPage { }
-public partial class ActivationPersonalDocumentConfirmationPage : ContentPage { }
-public partial class PasswordPage : ContentPage { }
-public partial class PinPage : ContentPage { }
-public partial class LoadingPage : ContentPage { }
-public partial class ConfigPage : ContentPage { }
-public partial class ChangePasswordPage : ContentPage { }
-public partial class StoragePermissionPage : ContentPage { }
-public partial class CameraPermissionPage : ContentPage { }
-public partial class GPSPermissionPage : ContentPage { }
 public partial class HomePage : ContentPage { }
 public partial class ActivityListPage : ContentPage { }
 public partial class ActivityPage : ContentPage { }

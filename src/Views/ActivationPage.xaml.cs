@@ -4,9 +4,9 @@ using MiriRo.ViewModels;
 namespace MiriRo.Views;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]
-public partial class ActivationProcessingPage : ContentPage
+public partial class ActivationPage : ContentPage
 {
-	public ActivationProcessingPage(ActivationViewModel vm)
+	public ActivationPage(ActivationViewModel vm)
 	{
 		InitializeComponent();
 		this.BindingContext = vm;
