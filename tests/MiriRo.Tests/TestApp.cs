@@ -29,8 +29,12 @@ public static class TestApp
     /// </summary>
     public static void Start(params string[] settings)
     {
-        _server?.StopAsync().Wait();
-        _server = StubServer.StartAsync().Result;
+        var old = _server;
+        _server = Task.Run(async () =>
+        {
+            if (old != null) await old.StopAsync();
+            return await StubServer.StartAsync();
+        }).Result;
         Store = _server.Services.GetRequiredService<Store>();
 
         foreach (var field in typeof(App).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => !f.IsInitOnly))
