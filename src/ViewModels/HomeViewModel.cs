@@ -1055,9 +1055,7 @@ public partial class HomeViewModel : BaseViewModel
             // REGISTRA O PONTO
             var result =  await AttendanceHelper.RegisterAttendanceAsync(Settings.EmployeeID, geolocation, address,  CurrentTime);
 
-            // This dereferences result before the null check below, so that branch is reached only
-            // when result is not null.
-            if(!result.IsSuccess)
+            if(result != null && !result.IsSuccess)
             {
                 PopupHelper.Show(result.ErrorTitle , result.ErrorMessage);
                 return;

@@ -13,10 +13,6 @@ public partial class ChangePasswordPage : ContentPage { }
 public partial class StoragePermissionPage : ContentPage { }
 public partial class CameraPermissionPage : ContentPage { }
 public partial class GPSPermissionPage : ContentPage { }
-public partial class HomePage : ContentPage { }
-public partial class ActivityListPage : ContentPage { }
-public partial class ActivityPage : ContentPage { }
-public partial class OverTimeRequisitionPage : ContentPage { }
 public partial class AttendancesListPage : ContentPage { }
 public partial class AttendanceDayPage : ContentPage { }
 public partial class AttendanceRequestPage : ContentPage { }
