@@ -29,7 +29,7 @@ public static class TestApp
     /// </summary>
     public static void Start(params string[] settings)
     {
-        _server?.StopAsync().Wait();
+        if (_server != null) Phone.Wait(_server.StopAsync());
         _server = StubServer.StartAsync().Result;
         Store = _server.Services.GetRequiredService<Store>();
 
