@@ -78,11 +78,11 @@ public class Issue5Tests
         TakePhoto();
 
         TestApp.WaitPage<HomePage>();
-        TestApp.WaitFor(() => TestApp.Store.Pictures.Count == 1 && TestApp.Store.Punches.Count == 1, "punch and picture uploaded");
+        TestApp.WaitFor(() => TestApp.Store.Pictures.Count == 1 && TestApp.Store.Punches.Count == 1
+            && !FilesHelper.GetImages(FilesHelper.GetEmployeeFolder(101)).Any(), "punch and picture uploaded, then deleted");
         var punch = TestApp.Store.Punches[0];
         Assert.True(TestApp.Store.Pictures.ContainsKey((101, punch.SyncGUID)));
         Assert.True(TestApp.Printed("popup", "Ana Souza"));
-        Assert.Empty(FilesHelper.GetImages(FilesHelper.GetEmployeeFolder(101)));
     }
 
     static void FacePunch(string face, bool? answer = null)
@@ -93,7 +93,7 @@ public class Issue5Tests
         TestApp.GoTo("//PinPage");
         TestApp.GoTo("BelsaTecPage");
         TestApp.WaitPage<BelsaTecPage>();
-        TestApp.WaitFor(() => TestApp.ViewModel<BelsaTecViewModel>().Locale == "Head office"
+        TestApp.WaitFor(() => TestApp.ViewModel<BelsaTecViewModel>().LocaleIcon == (string)App.Current.Resources["IconLocation"]
             && Phone.CurrentPage.GetVisualTreeDescendants().OfType<CommunityToolkit.Maui.Views.CameraView>().Single().SelectedCamera != null, "camera and GPS");
         App.Database.DeleteAllEmployees();
         TakePhoto();
@@ -189,7 +189,7 @@ public class Issue5Tests
         Phone.Wait(activity.StartCommand.ExecuteAsync(null));
         TestApp.WaitPage<HomePage>();
         home = TestApp.ViewModel<HomeViewModel>();
-        TestApp.WaitFor(() => home.HasActivityRunning && TestApp.Store.ActivityLogs.Count == 1, "activity running and uploaded");
+        TestApp.WaitFor(() => home.HasActivityRunning && App.Database.GetActivitylogOpen(101)?.SyncDate != null, "activity running and uploaded");
         Assert.Null(TestApp.Store.ActivityLogs[0].EndTime);
 
         Phone.Wait(home.ActivityRunningCommand.ExecuteAsync(null));
