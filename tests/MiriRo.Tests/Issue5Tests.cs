@@ -240,7 +240,7 @@ public class Issue5Tests
         var (varied, fixedRule) = (TestApp.Store.RuleDays.First(r => r.PayrollRuleDayID == 4), TestApp.Store.RuleDays.First(r => r.PayrollRuleDayID == 1));
         ActualAttendanceModel Actual()
         {
-            Phone.Wait(MiriRo.Controllers.RuleDayController.GetRuleDaysAsync(101, true));
+            Phone.Wait(RuleDayController.GetRuleDaysAsync(101, true));
             return Phone.Wait(AttendanceHelper.GetActualAttendanceAsync(101));
         }
         var (today, yesterday, now) = (DateTime.Today, DateTime.Today.AddDays(-1), DateTime.Now.TimeOfDay);
