@@ -29,12 +29,8 @@ public static class TestApp
     /// </summary>
     public static void Start(params string[] settings)
     {
-        var old = _server;
-        _server = Task.Run(async () =>
-        {
-            if (old != null) await old.StopAsync();
-            return await StubServer.StartAsync();
-        }).Result;
+        if (_server != null) Phone.Wait(_server.StopAsync());
+        _server = StubServer.StartAsync().Result;
         Store = _server.Services.GetRequiredService<Store>();
 
         foreach (var field in typeof(App).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => !f.IsInitOnly))
