@@ -59,7 +59,7 @@ namespace MiriRo.Controllers
             };
             App.Database.SaveActivityLog(log);
 
-            _ = UploadLogsAsync();
+            await UploadLogsAsync();
             return log;
         }
 

@@ -50,9 +50,10 @@ public class Issue7Tests
     [Fact]
     public void ListShowsCardsWithPunchedHoursGroupedWageItemsAndCompTime()
     {
-        TestApp.StartLoggedIn(101);
+        TestApp.StartActivated();
         Punch(Day.AddHours(8));
         Punch(Day.AddHours(12.5));
+        TestApp.LogIn(101);
         TestApp.Store.WageItems.Clear();
         Wage(Month.AddDays(2), "VT", "Transport voucher", 100);
         Wage(Month.AddDays(20), "VT", "Transport voucher", 20.5m);

@@ -67,6 +67,12 @@ public static class TestApp
     public static void StartLoggedIn(int employeeID, params string[] settings)
     {
         StartActivated(settings);
+        LogIn(employeeID);
+    }
+
+    /// <summary>The employee logged in and kept connected, on the home screen.</summary>
+    public static void LogIn(int employeeID)
+    {
         Settings.LoadEmployeeSettings(employeeID);
         Settings.StayConnected = true;
         GoTo("//HomePage");
