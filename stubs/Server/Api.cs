@@ -211,7 +211,7 @@ public static class Api
             var to = k.From.AddMonths(1).AddDays(-1);
             var days = Days(k.From, to).ToList();
             var worked = Counted(e.EmployeeID).Where(p => p.BaseDate >= k.From && p.BaseDate <= to).GroupBy(p => p.BaseDate).ToList();
-            int status = k.SignedAt != null ? 3 : to < DateTime.Today ? 2 : 0;
+            int status = k.SignedAt != null ? 3 : to < DateTime.Today && worked.Count > 0 ? 2 : 0;
             return new
             {
                 db.Company.EmployerName, db.Company.VAT, e.EmployeeID, e.FullName, e.JobTitle, e.EmployeeNumber, PayrollRuleTitle = Rule(e.EmployeeID, k.From)?.PayrollRuleTitle,

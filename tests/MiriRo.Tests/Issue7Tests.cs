@@ -152,7 +152,9 @@ public class Issue7Tests
     [Fact]
     public void SigningNeedsTheEmployeesNameThenStoresTheSignature()
     {
-        TestApp.StartLoggedIn(101);
+        TestApp.StartActivated();
+        Punch(Day.AddHours(8));
+        TestApp.LogIn(101);
         var home = Phone.Services.GetRequiredService<HomeViewModel>();
         home.TimeCardPendingSing = Phone.Wait(TimecardController.GetPendingSign());
         Assert.Equal(Month, home.TimeCardPendingSing.FromDate);
@@ -181,7 +183,7 @@ public class Issue7Tests
         TestApp.WaitFor(() => vm.TimeCard.EmployeeSignatureStatusID == 3 && !vm.ShowSign, "the card signed");
         Assert.NotNull(stored.SignedAt);
         Assert.Equal(("ANA souza", -23.5505), (stored.Signature.SignatureText, stored.Signature.Latitude.Value));
-        Assert.NotEqual(stored.ID, Phone.Wait(TimecardController.GetPendingSign())?.PayrollAttendanceID);
+        Assert.Null(Phone.Wait(TimecardController.GetPendingSign()));
     }
 
     [Fact]
