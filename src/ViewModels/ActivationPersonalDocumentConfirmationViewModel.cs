@@ -97,7 +97,7 @@ public partial class ActivationPersonalDocumentConfirmationViewModel : BaseViewM
             }
 
             Settings.LoadEmployeeSettings(employee.EmployeeID);
-            App.EmployeeInfo = App.Database.GetEmployee(employee.EmployeeID);
+            App.EmployeeInfo = employee;
             Settings.StayConnected = true;
             await ActivationHelper.RestartShellAsync("//HomePage");
         }

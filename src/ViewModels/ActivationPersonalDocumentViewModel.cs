@@ -1,5 +1,3 @@
-using MiriRo.Models;
-
 namespace MiriRo.ViewModels;
 
 public partial class ActivationPersonalDocumentViewModel : BaseViewModel
@@ -22,9 +20,7 @@ public partial class ActivationPersonalDocumentViewModel : BaseViewModel
         {
             IsBusy = true;
             ErrorVisible = false;
-            // Only the digits: "123.456.789-09" is "12345678909".
-            var document = new string(PersonalDocument.Where(char.IsLetterOrDigit).ToArray());
-            var employee = await EmployeeController.GetEmployeeByPersonalDocument(document);
+            var employee = await EmployeeController.GetEmployeeByPersonalDocument(FunctionsHelper.OnlyNumbers(PersonalDocument));
             if (employee.EmployeeID == 0)
             {
                 ErrorMessage = $"{LanguageResource.NotFound}: {PersonalDocument}";

@@ -32,7 +32,6 @@ public partial class PasswordViewModel : BaseViewModel
                 return;
             }
 
-            Settings.EmployeeID = employee.EmployeeID;
             Settings.LoadEmployeeSettings(employee.EmployeeID);
             App.EmployeeInfo = employee;
             await Shell.Current.GoToAsync(employee.ChangePassword ? "//ChangePasswordPage" : "//HomePage");

@@ -283,14 +283,14 @@ public class Issue4Tests
 
     static void Keys(string digits)
     {
-        var keyboard = Descendants(Phone.CurrentPage).OfType<MiriRo.UI.CustomComponents.KeyboardComponent>().Single();
+        var keyboard = Phone.CurrentPage.GetVisualTreeDescendants().OfType<MiriRo.UI.CustomComponents.KeyboardComponent>().Single();
         foreach (var digit in digits)
             keyboard.OpenCommand.Execute(digit.ToString());
     }
 
     static void Tap(string text)
     {
-        var button = Descendants(Phone.CurrentPage).OfType<Button>().FirstOrDefault(b => b.Text == text && IsShown(b));
+        var button = Phone.CurrentPage.GetVisualTreeDescendants().OfType<Button>().FirstOrDefault(b => b.Text == text && IsShown(b));
         Assert.True(button is { IsEnabled: true }, $"no enabled button \"{text}\" on {Phone.CurrentPage?.GetType().Name}");
         button.SendClicked();
         Phone.Run(TimeSpan.FromMilliseconds(200));
@@ -298,13 +298,10 @@ public class Issue4Tests
 
     static void Type(int index, string text)
     {
-        var entries = Descendants(Phone.CurrentPage).OfType<Entry>().Where(IsShown).ToList();
+        var entries = Phone.CurrentPage.GetVisualTreeDescendants().OfType<Entry>().Where(IsShown).ToList();
         Assert.True(index < entries.Count, $"no entry {index} on {Phone.CurrentPage?.GetType().Name}");
         entries[index].Text = text;
     }
 
     static bool IsShown(VisualElement element) => element.IsVisible && (element.Parent is not VisualElement parent || IsShown(parent));
-
-    static IEnumerable<Element> Descendants(Element root) =>
-        ((Microsoft.Maui.IVisualTreeElement)root).GetVisualChildren().OfType<Element>().SelectMany(c => Descendants(c).Prepend(c));
 }
