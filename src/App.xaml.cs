@@ -5,6 +5,8 @@ using MiriRo.Data;
 using MiriRo.Helpers;
 using MiriRo.Mock;
 using MiriRo.Models;
+using MiriRo.Services;
+using CommunityToolkit.Mvvm.Messaging;
 
 namespace MiriRo;
 
@@ -96,6 +98,12 @@ public partial class App : Application
         SyncfusionLicenseProvider.RegisterLicense("SYNCFUSION_LICENSE_KEY");
 
         InitializeComponent();
+
+        // Pages send this after a punch and may leave at once, so the app itself uploads.
+        WeakReferenceMessenger.Default.Register<MessengerSyncAttendancesService>(this, async (r, m) =>
+        {
+            if (m.Value) await Controllers.AttendanceController.UploadAttendancesAsync();
+        });
 
         // Any failure while pruning expired cache entries is swallowed, so it never blocks
         // startup.

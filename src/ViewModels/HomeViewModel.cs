@@ -8,6 +8,7 @@ using MiriRo.Controllers;
 using MiriRo.Services;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Messaging;
 using MiriRo.Resources.LanguageResource;
 using MiriRo.UI.UIModels;
 using Sentry;
@@ -1089,6 +1090,7 @@ public partial class HomeViewModel : BaseViewModel
             {
                 // Muda a tela e recarrega as batidas na tela certo
                 MessengerNotification(new MessengerModel { DoRefresh = true });
+                WeakReferenceMessenger.Default.Send(new MessengerSyncAttendancesService(true));
                 await Shell.Current.GoToAsync("//PinPage");
             }
         }

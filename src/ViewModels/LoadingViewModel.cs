@@ -27,6 +27,7 @@ public partial class LoadingViewModel : BaseViewModel
                 await EmployeeController.GetEmployees();
                 await ActivationController.UpdateEquipmentAsync();
                 await LocaleController.GetLocales();
+                await AllowancesController.GetAllowanceTypesAsync();
             }
 
             if (Settings.StayConnected && App.Database.GetEmployee(Settings.EmployeeID) is { } employee)

@@ -11,6 +11,7 @@ using MiriRo.ViewModels;
 
 namespace MiriRo.Views;
 
+[XamlCompilation(XamlCompilationOptions.Compile)]
 [QueryProperty(nameof(Reasons), "Reasons")]
 [QueryProperty(nameof(Type), "Type")]
 [QueryProperty(nameof(Attendances), "Attendances")]

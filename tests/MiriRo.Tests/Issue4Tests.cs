@@ -173,6 +173,7 @@ public class Issue4Tests
         TestApp.WaitPage<HomePage>();
         Assert.Equal(101, Settings.EmployeeID);
         Assert.Equal(101, App.EmployeeInfo.EmployeeID);
+        TestApp.WaitFor(() => TestApp.ViewModel<HomeViewModel>().ShowButtonAddAllowance, "the allowance types without a pull");
     }
 
     [Fact]

@@ -67,19 +67,23 @@ public class Issue5Tests
         TestApp.WaitFor(() => home.TimePairs.Count == 1, "punch shown");
     }
 
-    [Fact]
-    public void PunchWithPhotoUploadsThePicture()
+    /// <summary>Kept connected it goes back home; a kiosk shows the PIN screen, with no second login.</summary>
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void PunchWithPhotoUploadsThePicture(bool stayConnected)
     {
-        var home = Home(101);
+        var home = Home(101, stayConnected: stayConnected);
 
         Phone.Wait(home.RegisterAttendanceCommand.ExecuteAsync(null));
         TestApp.WaitPage<CameraPage>();
         TestApp.WaitFor(() => Phone.CurrentPage.GetVisualTreeDescendants().OfType<CommunityToolkit.Maui.Views.CameraView>().Single().SelectedCamera != null, "camera");
         TakePhoto();
 
-        TestApp.WaitPage<HomePage>();
+        if (stayConnected) TestApp.WaitPage<HomePage>(); else TestApp.WaitPage<PinPage>();
         TestApp.WaitFor(() => TestApp.Store.Pictures.Count == 1 && TestApp.Store.Punches.Count == 1
             && !FilesHelper.GetImages(FilesHelper.GetEmployeeFolder(101)).Any(), "punch and picture uploaded, then deleted");
+        Assert.Equal(stayConnected ? typeof(HomePage) : typeof(PinPage), Phone.CurrentPage.GetType());
         var punch = TestApp.Store.Punches[0];
         Assert.True(TestApp.Store.Pictures.ContainsKey((101, punch.SyncGUID)));
         Assert.True(TestApp.Printed("popup", "Ana Souza"));
