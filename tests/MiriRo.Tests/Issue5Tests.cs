@@ -21,9 +21,7 @@ public class Issue5Tests
         TestApp.StartActivated();
         data?.Invoke(TestApp.Store);
         Phone.Wait(EmployeeController.GetEmployees(true));
-        Settings.LoadEmployeeSettings(employeeID);
-        Settings.StayConnected = stayConnected;
-        TestApp.GoTo("//HomePage");
+        TestApp.LogIn(employeeID, stayConnected);
         TestApp.WaitPage<HomePage>();
         var home = TestApp.ViewModel<HomeViewModel>();
         TestApp.WaitFor(() => home.AllowRegister && home.CurrentDay != "", "home loaded");

@@ -70,11 +70,11 @@ public static class TestApp
         LogIn(employeeID);
     }
 
-    /// <summary>The employee logged in and kept connected, on the home screen.</summary>
-    public static void LogIn(int employeeID)
+    /// <summary>The employee logged in (kept connected unless told), on the home screen.</summary>
+    public static void LogIn(int employeeID, bool stayConnected = true)
     {
         Settings.LoadEmployeeSettings(employeeID);
-        Settings.StayConnected = true;
+        Settings.StayConnected = stayConnected;
         GoTo("//HomePage");
     }
 
