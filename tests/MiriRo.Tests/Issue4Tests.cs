@@ -155,7 +155,7 @@ public class Issue4Tests
         Assert.NotSame(shell, Phone.Window.Page);
         Assert.Equal("Reception kiosk", App.ActivationDetails.EquipmentName);
         Assert.Equal(3, App.Database.GetEmployees().Count);
-        Assert.True(TestApp.ViewModel<PinViewModel>().FacialIsVisible);
+        TestApp.WaitFor(() => TestApp.ViewModel<PinViewModel>().FacialIsVisible, "the face button, set once the page has appeared");
     }
 
     [Fact]

@@ -18,6 +18,11 @@ public static class TestApp
 {
     static WebApplication _server;
 
+    static readonly SemaphoreSlim[] AppSemaphores = typeof(App).Assembly.GetTypes()
+        .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+        .Where(f => f.FieldType == typeof(SemaphoreSlim) && !f.DeclaringType.ContainsGenericParameters)
+        .Select(f => (SemaphoreSlim)f.GetValue(null)).ToArray();
+
     public static Store Store { get; private set; }
 
     /// <summary>A face picture the backend has enrolled for employee 101 (also a JPEG for the camera).</summary>
@@ -29,7 +34,15 @@ public static class TestApp
     /// </summary>
     public static void Start(params string[] settings)
     {
-        if (_server != null) Phone.Wait(_server.StopAsync());
+        if (_server != null)
+        {
+            // The previous phone's work in flight (an upload holding its semaphore) ends before
+            // Phone.Start clears the main loop; else the semaphore is never released. The backend
+            // stops first, as running the loop while it stops could start more of that work.
+            Phone.Wait(_server.StopAsync());
+            Assert.True(Phone.RunUntil(() => AppSemaphores.All(s => s.CurrentCount > 0), TimeSpan.FromSeconds(30)),
+                "the previous test's work in flight did not end");
+        }
         _server = StubServer.StartAsync().Result;
         Store = _server.Services.GetRequiredService<Store>();
 
