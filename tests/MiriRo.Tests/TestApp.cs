@@ -20,7 +20,7 @@ public static class TestApp
 
     static readonly SemaphoreSlim[] AppSemaphores = typeof(App).Assembly.GetTypes()
         .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-        .Where(f => f.FieldType == typeof(SemaphoreSlim) && !f.DeclaringType.ContainsGenericParameters)
+        .Where(f => f.FieldType == typeof(SemaphoreSlim))
         .Select(f => (SemaphoreSlim)f.GetValue(null)).ToArray();
 
     public static Store Store { get; private set; }
