@@ -56,6 +56,7 @@ namespace MiriRo.ViewModels
             catch (Exception ex)
             {
                 MonitorHelper.TrackError(ex);
+                PopupHelper.Show(title: "Erro", content: ex.Message);
             }
             finally
             {

@@ -73,10 +73,10 @@ namespace MiriRo.ViewModels
         {
             try
             {
-                // The whole load runs inside a main-thread callback, so this method returns before
-                // the requests arrive and exceptions thrown inside the lambda are not caught by
-                // the surrounding try.
-                MainThread.BeginInvokeOnMainThread(async () =>
+                // The whole load runs inside a main-thread callback that is awaited, so this method
+                // returns after the requests arrive and exceptions thrown inside the lambda reach
+                // the catch below.
+                await MainThread.InvokeOnMainThreadAsync(async () =>
                 {
                     IsLoadingAllowances = true;
                     AllowanceRequests = await AllowancesController.GetEmployeeAllowances(Helpers.Settings.EmployeeID, BaseDate);
@@ -93,6 +93,10 @@ namespace MiriRo.ViewModels
             catch (Exception ex)
             {
                 MonitorHelper.TrackError(ex);
+            }
+            finally
+            {
+                IsLoadingAllowances = false;
             }
 
         }

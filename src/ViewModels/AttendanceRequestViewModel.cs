@@ -141,8 +141,8 @@ public partial class AttendanceRequestViewModel : BaseViewModel
             }
 
             IsBusy = true;
-            // Editing is locked during the location lookup and the post; the finally block always
-            // unlocks it, even after the early return on failure.
+            // Editing is locked during the location lookup and the post; the finally block gives it
+            // back as the setting allows, even after the early return on failure.
             AllowEdit = false;
 
             GeolocationModel geo = await GeolocationHelper.GetGeolocationAsync();
@@ -182,7 +182,7 @@ public partial class AttendanceRequestViewModel : BaseViewModel
         finally
         {
             IsBusy = false;
-            AllowEdit = true;
+            AllowEdit = Settings.AllowManualAttendance;
         }
     }
 

@@ -77,6 +77,7 @@ public partial class AttendancesListViewModel : BaseViewModel
         catch (Exception ex)
         {
             MonitorHelper.TrackError(ex, sentryLevel: Sentry.SentryLevel.Error);
+            MainThread.BeginInvokeOnMainThread(() => EmptyView = LanguageResource.Failure);
         }
         finally
         {

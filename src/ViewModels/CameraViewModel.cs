@@ -51,8 +51,9 @@ namespace MiriRo.ViewModels
         private void UpdateClock(object state)
         {
             // Counts forward from the navigated time instead of reading the device clock, so the
-            // punch time follows that value.
-            CurrentTime = CurrentTime.AddSeconds(1);
+            // punch time follows that value. The tick comes on a pool thread and is posted to the
+            // main thread, where LoadData sets the navigated time, so it cannot overwrite it.
+            MainThread.BeginInvokeOnMainThread(() => CurrentTime = CurrentTime.AddSeconds(1));
         }
 
         [RelayCommand]

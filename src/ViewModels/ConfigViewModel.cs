@@ -183,6 +183,8 @@ public partial class ConfigViewModel : BaseViewModel
         catch (Exception ex)
         {
             ex.TrackError();
+            SyncStatus = LanguageResource.Failure;
+            SyncStatusTextColor = "#F22020";
         }
     }
 

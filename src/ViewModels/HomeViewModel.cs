@@ -676,16 +676,16 @@ public partial class HomeViewModel : BaseViewModel
     } // StartClock
 
     /// <summary>
-    /// Runs on a thread-pool thread, not the main thread. It adds one second per tick to the last
-    /// value received, so any tick delay makes the shown time drift until StartClockAsync runs
-    /// again.
+    /// Runs on a thread-pool thread and posts the step to the main thread, where StartClockAsync
+    /// sets the time. It adds one second per tick to the last value received, so any tick delay
+    /// makes the shown time drift until StartClockAsync runs again.
     /// </summary>
     private void UpdateClock(object state)
     {
         if (CurrentTime != null)
         {
             // Como este método é chamado a cada 1 segundo, incrementamos 1 segundo
-            CurrentTime = CurrentTime.Value.AddSeconds(1);  // Atualiza corretamente
+            MainThread.BeginInvokeOnMainThread(() => CurrentTime = CurrentTime?.AddSeconds(1));  // Atualiza corretamente
         }
 
     } // UpdateClock
@@ -829,11 +829,12 @@ public partial class HomeViewModel : BaseViewModel
             {
                 if (ruleDay != null)
                 {
-                    // A zero regular work time means a day off, so the early return leaves the
-                    // loading shimmer on.
+                    // A zero regular work time means a day off; the shimmer is cleared before the
+                    // early return.
                     if (ruleDay.RegularWorkTime == TimeSpan.Zero)
                     {
                         TodayRule = "Você não tem escala para hoje";
+                        ShimTodayRule = false;
                         return;
                     }
                     else if (ruleDay.RuleTypeID == 3)

@@ -220,6 +220,7 @@ namespace MiriRo.ViewModels
                 {
                     await Shell.Current.DisplayAlert("", "Somente os formatos JPG , PNG e PDF são suportados", "Ok");
                     File = null;
+                    HasAttachment = false;
                 }
                 else
                 {

@@ -254,7 +254,8 @@ public partial class RequestAttendanceViewModel : BaseViewModel
                 return;
             }
 
-            // Set only after validation passes, so the early returns above leave editing enabled.
+            // Set only after validation passes; the early returns above leave editing as the
+            // setting allows.
             IsBusyIndicator = true;
             AllowEdit = false;
 
@@ -291,10 +292,10 @@ public partial class RequestAttendanceViewModel : BaseViewModel
         }
         finally
         {
-            // Runs on every exit path, including failures and the validation returns, and
-            // re-enables editing regardless of Settings.AllowManualAttendance.
+            // Runs on every exit path, including failures and the validation returns, and gives
+            // editing back only as far as Settings.AllowManualAttendance allows.
             IsBusyIndicator = false;
-            AllowEdit = true;
+            AllowEdit = Settings.AllowManualAttendance;
         }
     }
 

@@ -48,8 +48,8 @@ public partial class TimeCardItemViewModel : BaseViewModel
     }
 
     /// <summary>
-    /// IsRefreshing guards against overlapping loads; it is cleared only inside the main-thread
-    /// callback, so a failed fetch there leaves it true and blocks later loads.
+    /// IsRefreshing guards against overlapping loads; it is cleared in finally, so a failed fetch
+    /// does not block later loads.
     /// </summary>
     public async Task GetAllowanceRequestsAsync()
     {
@@ -60,14 +60,19 @@ public partial class TimeCardItemViewModel : BaseViewModel
 
         IsRefreshing = true;
 
-        // The fetch runs in a fire-and-forget main-thread callback, so this method returns before
-        // the list is filled and LoadData cannot catch errors raised inside it.
-        MainThread.BeginInvokeOnMainThread(async () =>
+        // The fetch runs in an awaited main-thread callback, so this method returns after the list
+        // is filled and LoadData catches errors raised inside it.
+        try
         {
-            AllowanceRequests = await AllowancesController.GetEmployeeAllowances(Settings.EmployeeID, TimeCardItem!.BaseDate);
-
+            await MainThread.InvokeOnMainThreadAsync(async () =>
+            {
+                AllowanceRequests = await AllowancesController.GetEmployeeAllowances(Settings.EmployeeID, TimeCardItem!.BaseDate);
+            });
+        }
+        finally
+        {
             IsRefreshing = false;
-        });
+        }
     }
 
     [RelayCommand]

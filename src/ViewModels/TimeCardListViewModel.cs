@@ -129,6 +129,7 @@ public partial class TimeCardListViewModel : BaseViewModel
         catch (Exception ex)
         {
             MonitorHelper.TrackError(ex);
+            MainThread.BeginInvokeOnMainThread(() => EmptyView = LanguageResource.Failure);
         }
         finally
         {

@@ -33,6 +33,14 @@ public class Issue6Tests
 
     static AttendanceModel Event(int id) => TestApp.ViewModel<AttendanceDayViewModel>().GroupedAttendance.Events.FirstOrDefault(e => e.AttendanceRegisterID == id);
 
+    static void StartWithoutManualAttendance()
+    {
+        TestApp.StartActivated();
+        TestApp.Store.Employees.Single(e => e.EmployeeID == 101).DenyManual = true;
+        Phone.Wait(MiriRo.Controllers.EmployeeController.GetEmployees(true));
+        TestApp.LogIn(101);
+    }
+
     static void Popup(string text) => TestApp.WaitFor(() => HostScreen.LastPopup?.Contains(text) == true, $"popup '{text}'");
 
     [Fact]
@@ -187,17 +195,33 @@ public class Issue6Tests
     }
 
     [Fact]
-    public void RequestAttendancePageShowsTheViewModelsPopups()
+    public void RequestAttendancePageShowsTheViewModelsPopupsAndKeepsManualAttendanceOff()
     {
-        TestApp.StartLoggedIn(101);
+        StartWithoutManualAttendance();
         var page = Phone.Services.GetRequiredService<RequestAttendancePage>();
         var vm = (RequestAttendanceViewModel)page.BindingContext;
         vm.TimeCardItem = new TimeCardItemModel { BaseDate = Yesterday };
         Phone.Wait(Shell.Current.Navigation.PushAsync(page));
         TestApp.WaitFor(() => vm.RequestReason.Count == 3, "the reasons");
+        Assert.False(vm.AllowEdit);
 
         Phone.Wait(vm.AddRequestCommand.ExecuteAsync(null));
         Popup(LanguageResource.RequestAttendanceReasonEmpty);
+        Assert.False(vm.AllowEdit);
+    }
+
+    [Fact]
+    public void AnAddedTimeStaysLockedWhenManualAttendanceIsOff()
+    {
+        StartWithoutManualAttendance();
+        TestApp.GoTo("AttendanceRequestPage", new Dictionary<string, object> { ["BaseDate"] = Yesterday });
+        TestApp.WaitPage<AttendanceRequestPage>();
+        var vm = TestApp.ViewModel<AttendanceRequestViewModel>();
+        Assert.False(vm.AllowEdit);
+
+        Phone.Wait(vm.AddRequestCommand.ExecuteAsync(null));
+        Popup(LanguageResource.RequestAttendanceReasonEmpty);
+        Assert.False(vm.AllowEdit);
     }
 
     [Fact]
