@@ -4,7 +4,7 @@ namespace MiriRo.Controls;
 /// <summary>
 /// Holds the circles drawn on the map and the span the map should show.
 /// </summary>
-public class CustomMap
+public class CustomMap : BindableObject
 {
 	public List<CustomCircle> Circles { get; set; } = new List<CustomCircle>();
 
@@ -25,6 +25,12 @@ public class CustomMap
 			declaringType: typeof(CustomMap),
 			defaultValue: null,
 			defaultBindingMode: BindingMode.OneWay);
+
+	public MapSpan MapSpan
+	{
+		get => (MapSpan)GetValue(MapSpanProperty);
+		set => SetValue(MapSpanProperty, value);
+	}
 	#endregion MapSpanProperty
 }
 

@@ -42,13 +42,15 @@ public partial class AttendanceDayPage : ContentPage
     public AttendanceDayPage(int? userId, int attendanceDayStatusFilter)
     {
         InitializeComponent();
-        _ = LoadPageContentForAdminAsync(userId, attendanceDayStatusFilter);
+        // Named, so the overload that takes the filter is chosen over the one taking a day id.
+        _ = LoadPageContentForAdminAsync(userId, attendanceDayStatusFilter: attendanceDayStatusFilter);
     }
 
     public AttendanceDayPage(int? userId, int? attenDayId)
     {
         InitializeComponent();
-        _ = LoadPageContentForAdminAsync(userId, attenDayId);
+        // A missing day id is passed as 0, so the overload that takes a day id is chosen.
+        _ = LoadPageContentForAdminAsync(userId, attenDayId ?? 0);
     }
     public AttendanceDayPage(int? userId, int? attenDayId, int attendanceDayStatusFilter)
     {
@@ -214,11 +216,11 @@ public partial class AttendanceDayPage : ContentPage
 
             // The own-day load runs only when both ids are null, and the admin load only when both
             // are set. If just one id is given, nothing is loaded, but IsDataLoaded is still set
-            // to true.
+            // to true. Both load the status asked for, the saved filter only when none is given.
             if(userId == null && attenDayId == null)
-                AttendProvider.AttendanceDayLoad(AttendanceDayModel.AttenStatusFilter.GetSelectedFilter());
+                AttendProvider.AttendanceDayLoad(status ?? AttendanceDayModel.AttenStatusFilter.GetSelectedFilter());
             else if (userId != null && attenDayId != null)
-                AttendProvider.AttendanceDayLoad(userId, attenDayId, AttendanceDayModel.AttenStatusFilter.GetSelectedFilter());
+                AttendProvider.AttendanceDayLoad(userId, attenDayId, status ?? AttendanceDayModel.AttenStatusFilter.GetSelectedFilter());
 
             GlobalSetting.Instance.IsDataLoaded = true;
 

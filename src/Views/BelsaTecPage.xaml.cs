@@ -2,6 +2,7 @@ using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Storage;
 using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.Messaging;
+using Microsoft.Maui.Handlers;
 using MiriRo.Helpers;
 using MiriRo.ViewModels;
 
@@ -14,6 +15,7 @@ public partial class BelsaTecPage : ContentPage
     private CancellationTokenSource _cancellationTokenSource;
     private readonly object _disposeLock = new();
     private bool _isDisposingCamera = false;
+    private readonly MessageHandler<object, ConfirmBelsaTec> _confirmation;
 
     public BelsaTecPage(BelsaTecViewModel vm, ICameraProvider cameraProvider)
     {
@@ -22,10 +24,11 @@ public partial class BelsaTecPage : ContentPage
         _vm = vm;
         _cameraProvider = cameraProvider;
 
-        WeakReferenceMessenger.Default.Register<ConfirmBelsaTec>(this, async (r, message) =>
+        _confirmation = async (r, message) =>
         {
             await _vm.Confirmation(message.Accepted);
-        });
+        };
+        WeakReferenceMessenger.Default.Register(this, _confirmation);
     }
 
     #region Métodos de Lifecycle
@@ -50,6 +53,19 @@ public partial class BelsaTecPage : ContentPage
         base.OnAppearing();
         InitializeCancellationToken();
         _vm.LoadData();
+
+        // A page shown again after OnDisappearing gets back what it took: the confirmation
+        // messages, the flag, the capture handler and the camera's disconnected handler, whose new
+        // platform view takes the old one's place in the grid.
+        if (!WeakReferenceMessenger.Default.IsRegistered<ConfirmBelsaTec>(this))
+            WeakReferenceMessenger.Default.Register(this, _confirmation);
+        if (_isDisposingCamera)
+        {
+            _isDisposingCamera = false;
+            MyCamera.MediaCaptured += MyCamera_MediaCaptured;
+            if (MyCamera.Handler == null && MyCamera.Parent is Layout { Handler: not null } grid)
+                grid.Handler.Invoke(nameof(ILayoutHandler.Update), new LayoutHandlerUpdate(grid.IndexOf(MyCamera), MyCamera));
+        }
 
         // Agendar inicialização da câmera no thread principal após um delay
         Dispatcher.Dispatch(async () =>
@@ -110,7 +126,7 @@ public partial class BelsaTecPage : ContentPage
         lock (_disposeLock)
         {
             // OnDisappearing and OnNavigatedFrom both call this; the flag makes only the first
-            // call do the teardown.
+            // call do the teardown, until the page appears again.
             if (_isDisposingCamera) return;
             _isDisposingCamera = true;
 
@@ -170,12 +186,21 @@ public partial class BelsaTecPage : ContentPage
         if (_vm.ProcessingPhoto)
             return;
 
-        // Both flags are reset in the finally of MyCamera_MediaCaptured, so the button comes back
-        // even when processing fails.
+        // Both flags are reset in the finally of MyCamera_MediaCaptured, or here when the capture
+        // call fails, so the button comes back even when processing fails.
         _vm.ProcessingPhoto = true;
         _vm.AllowRegister = false;
 
-        await MyCamera.CaptureImage(CancellationToken.None);
+        try
+        {
+            await MyCamera.CaptureImage(CancellationToken.None);
+        }
+        catch (Exception ex)
+        {
+            MonitorHelper.TrackError(ex);
+            _vm.ProcessingPhoto = false;
+            _vm.AllowRegister = true;
+        }
     }
 
 

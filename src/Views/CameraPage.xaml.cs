@@ -3,6 +3,7 @@ using CommunityToolkit.Maui.Core.Primitives;
 using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Graphics.Platform;
+using Microsoft.Maui.Handlers;
 using Microsoft.Maui.Platform;
 using MiriRo.Helpers;
 using MiriRo.Services;
@@ -51,6 +52,17 @@ public partial class CameraPage : ContentPage
         InitializeCancellationToken();
         _vm.LoadData();
 
+        // A page shown again after DisposeCameraSafely gets back what that teardown took: the flag,
+        // the capture handler and the camera's disconnected handler, whose new platform view takes
+        // the old one's place in the grid.
+        if (_isDisposingCamera)
+        {
+            _isDisposingCamera = false;
+            MyCamera.MediaCaptured += MyCamera_MediaCaptured;
+            if (MyCamera.Handler == null && MyCamera.Parent is Layout { Handler: not null } grid)
+                grid.Handler.Invoke(nameof(ILayoutHandler.Update), new LayoutHandlerUpdate(grid.IndexOf(MyCamera), MyCamera));
+        }
+
         // Camera setup is deferred by a short delay so the page can finish appearing first. It
         // goes through the Dispatcher so the CameraView is touched on the UI thread.
         Dispatcher.Dispatch(async () =>
@@ -98,7 +110,7 @@ public partial class CameraPage : ContentPage
         lock (_disposeLock)
         {
             // Both OnDisappearing and OnNavigatedFrom call this method. The flag makes the second
-            // call a no-op, and it stays set for the life of the page.
+            // call a no-op, and it stays set until the page appears again.
             if (_isDisposingCamera) return;
 
             _isDisposingCamera = true;
@@ -153,8 +165,9 @@ public partial class CameraPage : ContentPage
 
     /// <summary>
     /// Runs alongside the Button's Clicked handler, which is bound to RegisterAttendanceCommand.
-    /// The flag set here is only cleared in MyCamera_MediaCaptured's finally block, so it acts as a
-    /// gate against double punches until the captured image has been handled.
+    /// The flag set here is cleared in MyCamera_MediaCaptured's finally block, or here when the
+    /// capture call fails, so it acts as a gate against double punches until the captured image
+    /// has been handled.
     /// </summary>
     private async void TakePhoto(object sender, EventArgs e)
     {
@@ -172,6 +185,7 @@ public partial class CameraPage : ContentPage
         catch (Exception ex)
         {
             MonitorHelper.TrackError(ex);
+            _vm.ProcessingPhoto = false;
         }
     }
 

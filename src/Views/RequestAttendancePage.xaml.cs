@@ -270,7 +270,6 @@ public partial class RequestAttendancePage : ContentPage
         };
         noteIcon.SetValue(Label.TextProperty, GetResource("IconNote"));
         var noteTap = new TapGestureRecognizer();
-        noteTap.SetBinding(TapGestureRecognizer.CommandProperty, "ShowTimePickerCommand");
         noteIcon.GestureRecognizers.Add(noteTap);
         reasonLayout.Children.Add(noteIcon);
 
@@ -283,6 +282,8 @@ public partial class RequestAttendancePage : ContentPage
         };
         reasonPicker.SetBinding(Picker.ItemsSourceProperty, "RequestReason");
         reasonPicker.SetBinding(Picker.SelectedItemProperty, "SelectedReason");
+        // The note icon opens the reason picker beside it.
+        noteTap.Tapped += (s, e) => reasonPicker.Focus();
         reasonFields.Children.Add(reasonPicker);
 
         var commentLayout = new StackLayout { Padding = new Thickness(0, 10, 0, 0) };

@@ -6,6 +6,7 @@ namespace MiriRo.Views
     public partial class RequestAttendancePage : ContentPage
     {
         private readonly RequestAttendanceViewModel _vm;
+        private readonly MessageHandler<object, ShowPopupMessage> _showPopup;
 
         public RequestAttendancePage(RequestAttendanceViewModel vm)
         {
@@ -19,7 +20,7 @@ namespace MiriRo.Views
             
             // The messenger holds this page only weakly, so the registration by itself does not
             // keep the page alive. Senders may publish from any thread.
-            WeakReferenceMessenger.Default.Register<ShowPopupMessage>(this, async (r, message) =>
+            _showPopup = async (r, message) =>
             {
                 // Popup creation and display touch UI elements, so off-thread messages are
                 // marshalled to the page's dispatcher first.
@@ -36,12 +37,17 @@ namespace MiriRo.Views
                     PopUpPage popup = new PopUpPage(message.Title, message.Content);
                     await popup.ShowAsync();
                 }
-            });
+            };
+            WeakReferenceMessenger.Default.Register(this, _showPopup);
         }
 
         protected override void OnAppearing()
         {
             base.OnAppearing();
+
+            // OnDisappearing removed the registration, so a page shown again registers anew.
+            if (!WeakReferenceMessenger.Default.IsRegistered<ShowPopupMessage>(this))
+                WeakReferenceMessenger.Default.Register(this, _showPopup);
 
             // Queued rather than awaited, so OnAppearing returns immediately; LoadData runs on the
             // UI thread at least 300 ms later.
@@ -55,7 +61,7 @@ namespace MiriRo.Views
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            // Registration happens only in the constructor.
+            // Registration happens in the constructor and again in OnAppearing.
             WeakReferenceMessenger.Default.Unregister<ShowPopupMessage>(this);
         }
     }

@@ -23,6 +23,8 @@ namespace MiriRo.Views;
 
             var navBar = new CustomNavBar();
             navBar.SettingsIconClicked += OnSettingsIconClicked;
+            // The page shows this bar, so its settings icon is the one the user taps.
+            Shell.SetTitleView(this, navBar);
 
 	        // This sets the soft-input mode for the whole application, not only this page.
 	        Application.Current?.On<Microsoft.Maui.Controls.PlatformConfiguration.Android>().UseWindowSoftInputModeAdjust(Microsoft.Maui.Controls.PlatformConfiguration.AndroidSpecific.WindowSoftInputModeAdjust.Resize);

@@ -74,9 +74,9 @@ namespace MiriRo.Views
                     FontAttributes = FontAttributes.Bold,
                     FontSize = new OnIdiom<double> { Phone = 16, Tablet = 24 }
                 };
-                // The month comes from FromDate and the year from ToDate, so a period that crosses
-                // the turn of the year shows the starting month with the closing year, for example
-                // Dec with 2025 for a card running from December 2024 to January 2025.
+                // The month and the year both come from FromDate, so a period that crosses the turn
+                // of the year shows its starting month and year, for example Dec 2024 for a card
+                // running from December 2024 to January 2025.
                 monthLabel.SetBinding(Label.TextProperty, new Binding("FromDate", stringFormat: "{0:MMM}"));
                 periodLayout.Children.Add(monthLabel);
                 var yearLabel = new Label
@@ -84,7 +84,7 @@ namespace MiriRo.Views
                     FontAttributes = FontAttributes.Bold,
                     FontSize = new OnIdiom<double> { Phone = 16, Tablet = 24 }
                 };
-                yearLabel.SetBinding(Label.TextProperty, new Binding("ToDate", stringFormat: "{0:yyyy}"));
+                yearLabel.SetBinding(Label.TextProperty, new Binding("FromDate", stringFormat: "{0:yyyy}"));
                 periodLayout.Children.Add(yearLabel);
                 headerRow.Children.Add(periodLayout);
 

@@ -120,6 +120,59 @@ public class Issue5Tests
         TestApp.WaitFor(() => TestApp.Printed("popup", LanguageResource.PhotoNotFound), "face not found");
     }
 
+    static CommunityToolkit.Maui.Views.CameraView Camera() =>
+        Phone.CurrentPage.GetVisualTreeDescendants().OfType<CommunityToolkit.Maui.Views.CameraView>().Single();
+
+    /// <summary>A shot that fails frees the button; a camera page shown again still punches.</summary>
+    [Fact]
+    public void CameraPunchesAfterAFailedShotAndAfterThePageCameBack()
+    {
+        var home = Home(101);
+        Phone.Wait(home.RegisterAttendanceCommand.ExecuteAsync(null));
+        var page = TestApp.WaitPage<CameraPage>();
+        TestApp.WaitFor(() => Camera().IsEnabled, "camera");
+
+        Preferences.Set("CameraPicture", TestApp.Face("missing"));
+        TakePhoto();
+        Assert.False(TestApp.ViewModel<CameraViewModel>().ProcessingPhoto);
+
+        Preferences.Set("CameraPicture", TestApp.Face("ana"));
+        Phone.Wait(Shell.Current.Navigation.PushAsync(new ContentPage()));
+        Phone.Wait(Shell.Current.Navigation.PopAsync());
+        Assert.Same(page, Phone.CurrentPage);
+        TestApp.WaitFor(() => Camera().IsEnabled, "camera enabled again");
+        TakePhoto();
+        TestApp.WaitPage<HomePage>();
+        TestApp.WaitFor(() => TestApp.Store.Punches.Count == 1 && TestApp.Store.Pictures.Count == 1, "punch and picture uploaded");
+    }
+
+    /// <summary>A shot that fails frees the button; back from the settings the face page still asks and punches.</summary>
+    [Fact]
+    public void FacePunchesAfterAFailedShotAndAfterTheSettings()
+    {
+        lock (HostScreen.Log) HostScreen.Log.Clear();
+        TestApp.StartActivated("CameraPicture=" + TestApp.Face("missing"));
+        TestApp.GoTo("//PinPage");
+        TestApp.GoTo("BelsaTecPage");
+        var page = TestApp.WaitPage<BelsaTecPage>();
+        var vm = TestApp.ViewModel<BelsaTecViewModel>();
+        TestApp.WaitFor(() => vm.LocaleIcon == (string)App.Current.Resources["IconLocation"] && Camera().IsEnabled, "camera and GPS");
+
+        TakePhoto();
+        Assert.True(vm.AllowRegister && !vm.ProcessingPhoto);
+        Assert.False(TestApp.Printed("error", "FileNotFound"));
+
+        Preferences.Set("CameraPicture", TestApp.Face("ana"));
+        Phone.Wait(vm.OpenConfigCommand.ExecuteAsync(null));
+        TestApp.WaitPage<ConfigPage>();
+        TestApp.GoTo("..");
+        Assert.Same(page, TestApp.WaitPage<BelsaTecPage>());
+        TestApp.WaitFor(() => Camera().IsEnabled, "camera enabled again");
+        TakePhoto();
+        TestApp.WaitFor(() => TestApp.Store.Punches.Count == 1 && TestApp.Store.Pictures.Count == 1, "facial punch uploaded");
+        Assert.Equal(101, TestApp.Store.Punches[0].EmployeeID);
+    }
+
     [Fact]
     public void OfflinePunchIsKeptAndSyncedOnceLater()
     {

@@ -198,6 +198,13 @@ public class Issue6Tests
 
         Phone.Wait(vm.AddRequestCommand.ExecuteAsync(null));
         Popup(LanguageResource.RequestAttendanceReasonEmpty);
+
+        // The page goes under another one and comes back: its popups still show.
+        Phone.Wait(Shell.Current.Navigation.PushAsync(new ContentPage()));
+        Phone.Wait(Shell.Current.Navigation.PopAsync());
+        vm.SelectedReason = vm.RequestReason[0];
+        Phone.Wait(vm.AddRequestCommand.ExecuteAsync(null));
+        Popup(LanguageResource.RequestAttendanceTimeEmpty);
     }
 
     [Fact]
