@@ -15,18 +15,18 @@ namespace MiriRo.Controllers
             {
                 if (clearCache)
                 {
-                    CacheHelper.ClearCache(key, Settings.EmployeeID);
+                    CacheHelper.ClearCache(key, employeeID);
                     return new CompTimeModel { HasCompTime = false };
                 }
 
-                CompTimeModel? compTimeCached = CacheHelper.GetCache<CompTimeModel>(key, Settings.EmployeeID);
+                CompTimeModel? compTimeCached = CacheHelper.GetCache<CompTimeModel>(key, employeeID);
 
-                if (!CacheHelper.IsExpired(key, Settings.EmployeeID) && !refreshCache) return compTimeCached ?? new CompTimeModel { HasCompTime = false };
+                if (!CacheHelper.IsExpired(key, employeeID) && !refreshCache) return compTimeCached ?? new CompTimeModel { HasCompTime = false };
 
                 var resultLastOvertime = await RestService.GetAsync<CompTimeModel>($"{AppConfig.URICompTime}/{employeeID}");
                 if (resultLastOvertime.IsSuccess)
                 {
-                    CacheHelper.SaveCache(resultLastOvertime.Value, key, Settings.EmployeeID, 12);
+                    CacheHelper.SaveCache(resultLastOvertime.Value, key, employeeID, 12);
                     return resultLastOvertime.Value;
                 }
 
@@ -41,26 +41,26 @@ namespace MiriRo.Controllers
 
         public static async Task<List<CompTimeEventModel>> GetCompTimeEvents(int employeeID, DateTime startDate, bool refreshCache = false, bool clearCache = false)
         {
-            string key = $"{nameof(GetCompTimeEvents)}";
+            string key = $"{nameof(GetCompTimeEvents)}{startDate:yyyy-MM-dd}";
 
             try
             {
                 if (clearCache)
                 {
-                    CacheHelper.ClearCache(key, Settings.EmployeeID);
+                    CacheHelper.ClearCache(key, employeeID);
                     return [];
                 }
 
-                List<CompTimeEventModel>? compTimeEventsCached = CacheHelper.GetCache<List<CompTimeEventModel>>(key, Settings.EmployeeID);
+                List<CompTimeEventModel>? compTimeEventsCached = CacheHelper.GetCache<List<CompTimeEventModel>>(key, employeeID);
 
-                if (!CacheHelper.IsExpired(key, Settings.EmployeeID) && !refreshCache) return compTimeEventsCached ?? [];
+                if (!CacheHelper.IsExpired(key, employeeID) && !refreshCache) return compTimeEventsCached ?? [];
 
                 ResultService<List<CompTimeEventModel>> resultCompTimeEvent = await RestService.GetAsync<List<CompTimeEventModel>>($"{AppConfig.URICompTimeEvents}?employeeID={employeeID}&startdate={startDate:yyyy-MM-dd}");
 
                 if (resultCompTimeEvent.IsSuccess)
                 {
                     compTimeEventsCached = [.. resultCompTimeEvent.Value.OrderByDescending(tc => tc.BaseDate)];
-                    CacheHelper.SaveCache(compTimeEventsCached, key, Settings.EmployeeID, 12);
+                    CacheHelper.SaveCache(compTimeEventsCached, key, employeeID, 12);
                     return compTimeEventsCached;
                 }
 

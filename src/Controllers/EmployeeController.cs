@@ -69,7 +69,7 @@ namespace MiriRo.Controllers
         {
             try
             {
-                var response = await RestService.GetAsync($"{AppConfig.URIUploadEmployee}/{employeeID}/{password}");
+                var response = await RestService.GetAsync($"{AppConfig.URIUploadEmployee}/{employeeID}/{Uri.EscapeDataString(password)}");
                 if (response.IsSuccess)
                 {
                     EmployeeModel employee = App.Database.GetEmployee(employeeID);
@@ -92,7 +92,7 @@ namespace MiriRo.Controllers
         {
             try
             {
-                var response = await RestService.GetAsync<EmployeeModel>($"{AppConfig.URILogin}/{pin}/{password}");
+                var response = await RestService.GetAsync<EmployeeModel>($"{AppConfig.URILogin}/{Uri.EscapeDataString(pin)}/{Uri.EscapeDataString(password)}");
                 if (response.IsSuccess)
                 {
                     App.Database.SaveEmployee(response.Value);

@@ -164,9 +164,10 @@ namespace MiriRo.Data
         {
             lock (locker)
             {
-                // Base date must equal exactly ten days before the adjusted current time,
-                // including the time of day, not just the date.
-                return (from i in database.Table<AttendanceModel>() select i).Where(c=> (c.EmployeeID == Helpers.Settings.EmployeeID) && (c.SyncDate != null) && (c.BaseDate == Helpers.TimeCheckHelper.DateTimeNow().AddDays(-10))).OrderBy(x => x.AttendanceID).ToList();
+                // Synced rows whose base date falls in the last ten days of the adjusted current
+                // date; the caller matches filePath against their SyncGUIDs.
+                var tenDaysAgo = Helpers.TimeCheckHelper.DateTimeNow().Date.AddDays(-10);
+                return (from i in database.Table<AttendanceModel>() select i).Where(c=> (c.EmployeeID == Helpers.Settings.EmployeeID) && (c.SyncDate != null) && (c.BaseDate >= tenDaysAgo)).OrderBy(x => x.AttendanceID).ToList();
             }
         }
 

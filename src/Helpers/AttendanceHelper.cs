@@ -252,15 +252,14 @@ namespace MiriRo.Helpers
         }
 
         /// <summary>
-        /// Formats the standard, non-daylight offset. For example, -3h gives "-03:00" because the
-        /// minus comes from the number. A half-hour negative offset would show a negative minute
-        /// part.
+        /// Formats the standard, non-daylight offset with its sign before the hours and minutes.
+        /// For example, -3h gives "-03:00" and -3h30 gives "-03:30".
         /// </summary>
         public static string GetTimeZoneOffset()
         {
             var offset = TimeZoneInfo.Local.BaseUtcOffset;
 
-            return $"{(offset.Hours >= 0 ? "+" : "")}{offset.Hours:D2}:{offset.Minutes:D2}";
+            return $"{(offset < TimeSpan.Zero ? "-" : "+")}{offset:hh\\:mm}";
         }
 
         /// <summary>

@@ -98,9 +98,8 @@ public static class FilesHelper
         var targetPath = Path.Combine(FileSystem.CacheDirectory, file.FileName);
 
         using var stream = await file.OpenReadAsync();
-        // OpenWrite does not truncate, so a shorter file over an existing longer one leaves the
-        // old trailing bytes in place.
-        using var newFile = File.OpenWrite(targetPath);
+        // Create truncates, so a shorter file over an existing longer one keeps no old bytes.
+        using var newFile = File.Create(targetPath);
         await stream.CopyToAsync(newFile);
         return targetPath;
     }

@@ -39,8 +39,8 @@ public static class FunctionsHelper
     }
 
     /// <summary>
-    /// Accepts only "H:M" with hours 0-23 and minutes 0-59; anything else returns null.
-    /// int.TryParse accepts a leading sign, so "-1:05" gives a negative span.
+    /// Accepts only "H:M" with hours 0-23 and minutes 0-59; anything else, a negative part
+    /// included, returns null.
     /// </summary>
     public static TimeSpan? GetTimeFromString(string? time)
     {
@@ -66,12 +66,12 @@ public static class FunctionsHelper
             return null;
         }
 
-        if (hours > 23)
+        if (hours < 0 || hours > 23)
         {
             return null;
         }
 
-        if (minutes > 59)
+        if (minutes < 0 || minutes > 59)
         {
             return null;
         }

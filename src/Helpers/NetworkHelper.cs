@@ -20,7 +20,7 @@ public static class NetworkHelper
             }
 
             //realiza la consulta en background y toma la respuesta en memoria
-            var client = new RestClient();
+            using var client = new RestClient();
             var request = new RestRequest(AppConfig.URIServer, Method.Get);
 
             var response = await client.GetAsync(request);

@@ -117,7 +117,7 @@ namespace MiriRo.Helpers
             catch (Exception ex)
             {
                 MonitorHelper.TrackError(ex);
-                return (eventDateTime, true, ex.Message);
+                return (eventDateTime, false, ex.Message);
             }
             finally
             {

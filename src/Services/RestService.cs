@@ -1,4 +1,5 @@
 using RestSharp;
+using System.Globalization;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization;
@@ -55,7 +56,7 @@ public static class RestService
 
                     else if (value is DateTimeOffset dtoValue) formatteValue = dtoValue.UtcDateTime.ToString("yyyy-MM-ddTHH:mm:ssZ");
 
-                    else formatteValue = value.ToString();
+                    else formatteValue = Convert.ToString(value, CultureInfo.InvariantCulture);
 
                     // The form field name is the C# property name exactly, with no camel-casing,
                     // unlike PostAsync.

@@ -216,6 +216,31 @@ public class Issue4Tests
     }
 
     [Fact]
+    public void APasswordWithAHashIsSavedWhole()
+    {
+        ToPassword("5678");
+        Type(0, "bruno1");
+        Tap(LanguageResource.Login);
+        TestApp.WaitPage<ChangePasswordPage>();
+        Type(0, "44#5aa");
+        Type(1, "44#5aa");
+        Tap(LanguageResource.PasswordConfirm);
+        TestApp.WaitPage<HomePage>();
+        Assert.Equal("44#5aa", TestApp.Store.Employees.Single(e => e.EmployeeID == 102).Password);
+    }
+
+    [Fact]
+    public void APasswordWithAHashChangedOnTheServerLogsIn()
+    {
+        ToPassword("1234");
+        TestApp.Store.Employees.Single(e => e.EmployeeID == 101).Password = "ana#12";
+        Type(0, "ana#12");
+        Tap(LanguageResource.Login);
+        TestApp.WaitPage<HomePage>();
+        Assert.Equal(101, Settings.EmployeeID);
+    }
+
+    [Fact]
     public void SettingsSyncTheDeviceAndChangeTheLanguage()
     {
         ToPin();

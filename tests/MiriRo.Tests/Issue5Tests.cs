@@ -102,6 +102,15 @@ public class Issue5Tests
     }
 
     [Fact]
+    public void APhotoInATempFolderBelongsToTheEmployeeOfItsSyncedPunch()
+    {
+        TestApp.StartLoggedIn(102);
+        var punch = new AttendanceModel { EmployeeID = 102, BaseDate = DateTime.Today.AddDays(-2), EventDateTime = DateTime.Today.AddDays(-2).AddHours(8), SyncGUID = Guid.NewGuid().ToString(), SyncDate = DateTime.Now };
+        App.Database.SaveAttendance(punch);
+        Assert.Equal(102, EmployeeHelper.GetEmployeeIDByFolder($"/data/Temp/{punch.SyncGUID}.jpg"));
+    }
+
+    [Fact]
     public void FacePunchAsksWhoAndStoresOnYesOnly()
     {
         FacePunch("ana");

@@ -1,5 +1,6 @@
 using Android.App;
 using Microsoft.Extensions.DependencyInjection;
+using MiriRo.Controllers;
 using MiriRo.Resources.LanguageResource;
 using MiriRo.Server;
 using MiriRo.ViewModels;
@@ -218,6 +219,14 @@ public class Issue6Tests
         TestApp.Store.CompTimeEvents.Add(new CompTimeEvent { CompTimeEventID = 5, EmployeeID = 101, BaseDate = DateTime.Today, CompTime = 1 });
         pull.IsRefreshing = true;
         TestApp.WaitFor(() => vm.CompTimeEvents.Count == 4, "the pulled events");
+    }
+
+    [Fact]
+    public void CompTimeEventsFromALaterStartDateAreFetchedAnew()
+    {
+        TestApp.StartLoggedIn(101);
+        Assert.NotEmpty(Phone.Wait(CompTimeController.GetCompTimeEvents(101, DateTime.Today.AddYears(-1))));
+        Assert.Empty(Phone.Wait(CompTimeController.GetCompTimeEvents(101, DateTime.Today.AddDays(1))));
     }
 
     [Fact]

@@ -214,6 +214,20 @@ public class Issue7Tests
     }
 
     [Fact]
+    public void APickedDocumentReplacesALongerOneOfTheSameName()
+    {
+        TestApp.Start();
+        string Copy(string text)
+        {
+            var file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "note.pdf");
+            File.WriteAllText(file, text);
+            return Phone.Wait(FilesHelper.CopyToSafePathAsync(new FileResult(file)));
+        }
+        Copy("a longer first document");
+        Assert.Equal("short", File.ReadAllText(Copy("short")));
+    }
+
+    [Fact]
     public void RequestNeedsNotesAndTheMandatoryAttachmentThenIsStoredPending()
     {
         TestApp.StartLoggedIn(101, $"PickFile={TestApp.Face("ana")}");
