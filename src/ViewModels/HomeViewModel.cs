@@ -796,6 +796,7 @@ public partial class HomeViewModel : BaseViewModel
             }
 
             actualAttendance = await AttendanceHelper.GetActualAttendanceAsync(Settings.EmployeeID);
+            MainThread.BeginInvokeOnMainThread(() => CurrentDay = actualAttendance.BaseDate.ToString("D", App.ActualCulture));
             GetAttendances();
 
         }

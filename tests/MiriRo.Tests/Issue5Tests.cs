@@ -50,6 +50,23 @@ public class Issue5Tests
     }
 
     [Fact]
+    public void HomeShowsTodayOnceTheWebClosesTheOpenDay()
+    {
+        var open = DateTime.Today.AddDays(-2).AddHours(9);
+        var home = Home(101, s =>
+        {
+            var rule = s.RuleDays.First(r => r.PayrollRuleDayID == 1);
+            (rule.Out2, rule.MaxTimeNextDay) = (TimeSpan.FromHours(23), TimeSpan.Zero);
+            s.Schedules.First(x => x.EmployeeID == 101).Week = [1, 1, 1, 1, 1, 1, 1];
+            var punchIn = WebPunch(101, open);
+            s.Punches.AddRange([punchIn, WebPunch(101, open.AddHours(9))]);
+            App.Database.SaveAttendance(new AttendanceModel { EmployeeID = 101, BaseDate = open.Date, EventDateTime = open, SyncGUID = punchIn.SyncGUID, SyncDate = open });
+        });
+
+        TestApp.WaitFor(() => home.CurrentDay == DateTime.Today.ToString("D", App.ActualCulture), "today in the header");
+    }
+
+    [Fact]
     public void PunchWithoutPhotoIsStoredAndUploaded()
     {
         var home = Home(102);
