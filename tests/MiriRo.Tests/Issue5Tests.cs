@@ -15,7 +15,7 @@ public class Issue5Tests
     };
 
     /// <summary>Activated kiosk, the store changed before the employees are downloaded, the employee on the home screen.</summary>
-    static HomeViewModel Home(int employeeID, Action<Store> data = null, bool stayConnected = true)
+    internal static HomeViewModel Home(int employeeID, Action<Store> data = null, bool stayConnected = true)
     {
         lock (HostScreen.Log) HostScreen.Log.Clear();
         TestApp.StartActivated();
@@ -92,7 +92,7 @@ public class Issue5Tests
 
         Phone.Wait(home.RegisterAttendanceCommand.ExecuteAsync(null));
         TestApp.WaitPage<CameraPage>();
-        TestApp.WaitFor(() => Phone.CurrentPage.GetVisualTreeDescendants().OfType<CommunityToolkit.Maui.Views.CameraView>().Single().SelectedCamera != null, "camera");
+        TestApp.WaitFor(() => Camera().SelectedCamera != null, "camera");
         TakePhoto();
 
         if (stayConnected) TestApp.WaitPage<HomePage>(); else TestApp.WaitPage<PinPage>();
@@ -113,7 +113,7 @@ public class Issue5Tests
         TestApp.GoTo("BelsaTecPage");
         TestApp.WaitPage<BelsaTecPage>();
         TestApp.WaitFor(() => TestApp.ViewModel<BelsaTecViewModel>().LocaleIcon == (string)App.Current.Resources["IconLocation"]
-            && Phone.CurrentPage.GetVisualTreeDescendants().OfType<CommunityToolkit.Maui.Views.CameraView>().Single().SelectedCamera != null, "camera and GPS");
+            && Camera().SelectedCamera != null, "camera and GPS");
         App.Database.DeleteAllEmployees();
         TakePhoto();
     }
@@ -145,9 +145,6 @@ public class Issue5Tests
         FacePunch("stranger");
         TestApp.WaitFor(() => TestApp.Printed("popup", LanguageResource.PhotoNotFound), "face not found");
     }
-
-    static CommunityToolkit.Maui.Views.CameraView Camera() =>
-        Phone.CurrentPage.GetVisualTreeDescendants().OfType<CommunityToolkit.Maui.Views.CameraView>().Single();
 
     /// <summary>A shot that fails frees the button; a camera page shown again still punches.</summary>
     [Fact]
@@ -357,6 +354,9 @@ public class Issue5Tests
         Assert.Null(At(-23.5505, -46.6300));
         Assert.Null(At(-23.5505, -46.6333, problem: true));
     }
+
+    static CommunityToolkit.Maui.Views.CameraView Camera() =>
+        Phone.CurrentPage.GetVisualTreeDescendants().OfType<CommunityToolkit.Maui.Views.CameraView>().Single();
 
     static void TakePhoto() =>
         ((IButtonController)Phone.CurrentPage.GetVisualTreeDescendants().OfType<Button>().Single()).SendClicked();

@@ -34,13 +34,8 @@ public class Issue6Tests
 
     static AttendanceModel Event(int id) => TestApp.ViewModel<AttendanceDayViewModel>().GroupedAttendance.Events.FirstOrDefault(e => e.AttendanceRegisterID == id);
 
-    static void StartWithoutManualAttendance()
-    {
-        TestApp.StartActivated();
-        TestApp.Store.Employees.Single(e => e.EmployeeID == 101).DenyManual = true;
-        Phone.Wait(MiriRo.Controllers.EmployeeController.GetEmployees(true));
-        TestApp.LogIn(101);
-    }
+    static void StartWithoutManualAttendance() =>
+        Issue5Tests.Home(101, s => s.Employees.Single(e => e.EmployeeID == 101).DenyManual = true);
 
     static void Popup(string text) => TestApp.WaitFor(() => HostScreen.LastPopup?.Contains(text) == true, $"popup '{text}'");
 
