@@ -117,7 +117,7 @@ public partial class HomeViewModel : BaseViewModel
 
 
     [ObservableProperty]
-    bool _hasTimeCardPendingSing; // Inicializa como false
+    bool _hasTimeCardPendingSign; // Inicializa como false
 
 
     [ObservableProperty]
@@ -128,7 +128,7 @@ public partial class HomeViewModel : BaseViewModel
     string _overTimePendingText = "";
 
     [ObservableProperty]
-    TimeCardModel _timeCardPendingSing; // Inicializa como null
+    TimeCardModel _timeCardPendingSign; // Inicializa como null
 
 
     [ObservableProperty]
@@ -391,17 +391,17 @@ public partial class HomeViewModel : BaseViewModel
             MainThread.BeginInvokeOnMainThread(async () =>
             {
                 
-                TimeCardPendingSing = await TimecardController.GetPendingSign();
-                if (TimeCardPendingSing != null)
+                TimeCardPendingSign = await TimecardController.GetPendingSign();
+                if (TimeCardPendingSign != null)
                 {
-                    HasTimeCardPendingSing = true;
+                    HasTimeCardPendingSign = true;
                     // The label shows month and year of the card's ToDate, for example a card
                     // ending 31 March 2025 shows "Mar/2025" in the current culture.
-                    TimeCardPendingSignDate = $"{TimeCardPendingSing.ToDate:MMM}/{TimeCardPendingSing.ToDate:yyyy}";
+                    TimeCardPendingSignDate = $"{TimeCardPendingSign.ToDate:MMM}/{TimeCardPendingSign.ToDate:yyyy}";
                 }
                 else
                 {
-                    HasTimeCardPendingSing = false;
+                    HasTimeCardPendingSign = false;
                 }
 
 
@@ -1156,10 +1156,10 @@ public partial class HomeViewModel : BaseViewModel
     [RelayCommand]
     private async Task SignPendingTimeCard()
     {
-        if (TimeCardPendingSing == null) return;
+        if (TimeCardPendingSign == null) return;
         Dictionary<string, object> parameters = new()
         {
-            { "TimeCard", TimeCardPendingSing }
+            { "TimeCard", TimeCardPendingSign }
         };
         await Shell.Current.GoToAsync("TimeCardPage", parameters);
 

@@ -156,8 +156,8 @@ public class Issue7Tests
         Punch(Day.AddHours(8));
         TestApp.LogIn(101);
         var home = Phone.Services.GetRequiredService<HomeViewModel>();
-        home.TimeCardPendingSing = Phone.Wait(TimecardController.GetPendingSign());
-        Assert.Equal(Month, home.TimeCardPendingSing.FromDate);
+        home.TimeCardPendingSign = Phone.Wait(TimecardController.GetPendingSign());
+        Assert.Equal(Month, home.TimeCardPendingSign.FromDate);
 
         Phone.Wait(home.SignPendingTimeCardCommand.ExecuteAsync(null));
         TestApp.WaitPage<TimeCardPage>();
