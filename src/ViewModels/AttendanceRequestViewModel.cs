@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using MiriRo.Enum;
 using MiriRo.Helpers;
 using MiriRo.Models;
 using MiriRo.Resources.LanguageResource;
@@ -151,7 +152,7 @@ public partial class AttendanceRequestViewModel : BaseViewModel
                 EmployeeID = Settings.EmployeeID,
                 BaseDate = BaseDate.Date,
                 EventDateTime = eventDateTime,
-                ApproveStatusID = 2,
+                ApproveStatusID = (int)ApproveStatus.Pending,
                 SyncGUID = Guid.NewGuid().ToString(),
                 TimeZone = AttendanceHelper.GetTimeZoneOffset(),
                 WorkerReason = reason,

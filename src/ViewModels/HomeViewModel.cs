@@ -838,7 +838,7 @@ public partial class HomeViewModel : BaseViewModel
                         ShimTodayRule = false;
                         return;
                     }
-                    else if (ruleDay.RuleTypeID == 3)
+                    else if (ruleDay.RuleTypeID == (int)PayrollRuleType.Varied)
                     {
                         TodayRule = ruleDay.RuleDayTitle;
                     }

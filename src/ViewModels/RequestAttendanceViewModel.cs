@@ -266,7 +266,7 @@ public partial class RequestAttendanceViewModel : BaseViewModel
                 EmployeeID = Settings.EmployeeID,
                 BaseDate = DateSelected.Date,
                 EventDateTime = eventDateTime,
-                ApproveStatusID = 2,
+                ApproveStatusID = (int)ApproveStatus.Pending,
                 SyncGUID = Guid.NewGuid().ToString(),
                 WorkerReason = reason
             };

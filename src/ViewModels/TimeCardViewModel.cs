@@ -1,3 +1,4 @@
+using MiriRo.Enum;
 using MiriRo.Models;
 
 namespace MiriRo.ViewModels;
@@ -29,7 +30,7 @@ public partial class TimeCardViewModel : BaseViewModel
     // The page has no OnAppearing: each card handed over (also back from signing) loads its days.
     partial void OnTimeCardChanged(TimeCardModel value)
     {
-        ShowSign = value?.EmployeeSignatureStatusID == 2;
+        ShowSign = value?.EmployeeSignatureStatusID == (int)EmployeeSignatureStatus.Pending;
         _ = GetTimeCardItemsAsync();
     }
 
