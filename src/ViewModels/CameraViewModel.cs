@@ -39,9 +39,9 @@ namespace MiriRo.ViewModels
 
             // CurrentTime and WeekDay change only when the navigation string parses; otherwise the
             // clock keeps counting from its previous value.
-            if (DateTime.TryParse(CurrentTimeString, out var aux))
+            if (DateTime.TryParse(CurrentTimeString, out var parsedTime))
             {
-                CurrentTime = aux;
+                CurrentTime = parsedTime;
                 WeekDay = CurrentTime.ToString("dddd", App.ActualCulture);
             }
 

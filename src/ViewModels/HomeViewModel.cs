@@ -611,8 +611,8 @@ public partial class HomeViewModel : BaseViewModel
             ShowButtonMyAttendances = true;
             // The allowance button appears only when at least one allowance type is cached; a
             // missing database counts as none.
-            List<AllowanceTypeModel> alw = App.Database?.GetAllowanceType() ?? new List<AllowanceTypeModel>();
-            ShowButtonAddAllowance = alw.Count > 0;
+            List<AllowanceTypeModel> allowanceTypes = App.Database?.GetAllowanceType() ?? new List<AllowanceTypeModel>();
+            ShowButtonAddAllowance = allowanceTypes.Count > 0;
             // Kiosk mode hides the personal pages after the settings have been applied, so this
             // overrides them.
             if (App.ActivationDetails?.LightKiosk ?? false)
@@ -950,7 +950,7 @@ public partial class HomeViewModel : BaseViewModel
     private async Task ShowAlert(string message)
     {
         // Criar as opções do Snackbar com a cor personalizada
-        var gradeServiceOptions = new SnackbarOptions
+        var snackbarOptions = new SnackbarOptions
         {
             BackgroundColor = Color.FromArgb("#022D57"), // Cor de fundo do Snackbar (azul escuro)
             TextColor = Colors.White,  // Cor do texto (branco para visível no fundo escuro)
@@ -963,7 +963,7 @@ public partial class HomeViewModel : BaseViewModel
         await CommunityToolkit.Maui.Alerts.Snackbar.Make(
             message,
             actionButtonText: "",
-            visualOptions: gradeServiceOptions
+            visualOptions: snackbarOptions
         ).Show();
 
     }
