@@ -1037,10 +1037,9 @@ public partial class HomeViewModel : BaseViewModel
 
             // Grava um valor aleatorio para ser atualiza, comparada se estiver offline
             // Desta forma, caso o cliente punhe várias batidas, sabemos como validar no servidor se estamos enviando várias batida por conta de um dessincronismo do servidor e registro local
-            var newGuid = Guid.NewGuid();
             // A new GUID is stored before every punch attempt, so a punch repeated by server and
             // local desynchronisation can be told apart.
-            Settings.SyncGUID = newGuid.ToString();
+            Settings.SyncGUID = Guid.NewGuid().ToString();
 
             // Se configurado, verifica se o aparelho está com o Hora Automática do Android ativo
             if (! await AttendanceHelper.ValidadeAutomaticDateTime())
