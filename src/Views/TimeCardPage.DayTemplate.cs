@@ -7,7 +7,7 @@ using Microsoft.Maui.Graphics;
 namespace MiriRo.Views;
 public partial class TimeCardPage : global::Microsoft.Maui.Controls.ContentPage
 {
-	private sealed partial class ek
+	private sealed partial class DayTemplate
 	{
 		internal object root;
 

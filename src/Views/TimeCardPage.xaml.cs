@@ -12,7 +12,7 @@ public partial class TimeCardPage : ContentPage
         try
         {
             InitializeComponent();
-            timeCardItems.ItemTemplate = new DataTemplate(new ek { root = this }.LoadDataTemplate);
+            timeCardItems.ItemTemplate = new DataTemplate(new DayTemplate { root = this }.LoadDataTemplate);
             // Set after InitializeComponent so the XAML bindings resolve against this view model.
             BindingContext = viewModel;
             Title = LanguageResource.TimeCard;
