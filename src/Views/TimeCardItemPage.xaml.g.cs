@@ -9,8 +9,8 @@ public partial class TimeCardItemPage : ContentPage {
 	private void InitializeComponent() {
 		ResourceDictionary resources = Application.Current.Resources;
 
-		NameScope scope1 = (NameScope)(NameScope.GetNameScope(this) ?? new NameScope());
-		NameScope.SetNameScope(this, scope1);
+		INameScope nameScope = NameScope.GetNameScope(this) ?? new NameScope();
+		NameScope.SetNameScope(this, nameScope);
 
 		Padding = new OnIdiom<Thickness> { Phone = new Thickness(10, 10, 10, 10), Tablet = new Thickness(25, 10, 25, 10) };
 		SetValue(BackgroundColorProperty, resources["TWGray50"]);
