@@ -136,11 +136,11 @@ public partial class TimeCardItemPage : ContentPage {
 			HorizontalOptions = LayoutOptions.Center,
 			Orientation = StackOrientation.Horizontal
 		};
-		var justificationsButton = new Button();
-		justificationsButton.SetBinding(Button.CommandProperty, new Binding("OpenDayDetailsCommand"));
-		justificationsButton.Style = (Style)resources["ButtonPrimary"];
-		justificationsButton.Text = global::MiriRo.Resources.LanguageResource.LanguageResource.DayDetails;
-		stackHolderItem.Children.Add(justificationsButton);
+		var dayDetailsButton = new Button();
+		dayDetailsButton.SetBinding(Button.CommandProperty, new Binding("OpenDayDetailsCommand"));
+		dayDetailsButton.Style = (Style)resources["ButtonPrimary"];
+		dayDetailsButton.Text = global::MiriRo.Resources.LanguageResource.LanguageResource.DayDetails;
+		stackHolderItem.Children.Add(dayDetailsButton);
 		stackHolderMain.Children.Add(stackHolderItem);
 
 		Content = stackHolderMain;
