@@ -123,8 +123,7 @@ public partial class TimeCardItemPage : ContentPage {
 		collectionView.SetBinding(SelectableItemsView.SelectionChangedCommandProperty, new Binding("OpenViewAllowanceCommand"));
 		collectionView.SelectionMode = SelectionMode.Single;
 
-		var dataTemplate = CreateAllowanceRequestTemplate();
-		collectionView.ItemTemplate = dataTemplate;
+		collectionView.ItemTemplate = CreateAllowanceRequestTemplate();
 		stackFoot.Children.Add(collectionView);
 
 		borderFoot.Content = stackFoot;

@@ -60,8 +60,7 @@ public partial class TimeCardPage : global::Microsoft.Maui.Controls.ContentPage
 			var wageList = new CollectionView { BackgroundColor = Colors.Transparent };
 			wageList.SetBinding(ItemsView.ItemsSourceProperty, new Binding("WageItems"));
 			wageList.SelectionMode = SelectionMode.None;
-			var wageTemplate = CreateWageItemTemplate();
-			wageList.ItemTemplate = wageTemplate;
+			wageList.ItemTemplate = CreateWageItemTemplate();
 			wageListContainer.Children.Add(wageList);
 			content.Children.Add(wageListContainer);
 
