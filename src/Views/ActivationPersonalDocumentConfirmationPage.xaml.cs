@@ -13,7 +13,7 @@ public partial class ActivationPersonalDocumentConfirmationPage : ContentPage
         BindingContext = vm;
                
         // The field keeps the view model for OnAppearing to call LoadData.
-        _ = _vm = vm;
+        _vm = vm;
     }
 
     protected override void OnAppearing()
