@@ -263,10 +263,10 @@ public partial class CameraPage : ContentPage
 
             try
             {
-                using var fileStream2 = File.Create(filePath);
+                using var fileStream = File.Create(filePath);
                 // Quality is 0.8 on the 0..1 scale, matching the 80 on the 0..100 scale used by
                 // the Android fallback.
-                await image.SaveAsync(fileStream2, ImageFormat.Jpeg, 0.8f);
+                await image.SaveAsync(fileStream, ImageFormat.Jpeg, 0.8f);
             }
             catch
             {
