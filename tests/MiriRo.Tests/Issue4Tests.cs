@@ -311,7 +311,7 @@ public class Issue4Tests
     {
         var keyboard = Phone.CurrentPage.GetVisualTreeDescendants().OfType<MiriRo.UI.CustomComponents.KeyboardComponent>().Single();
         foreach (var digit in digits)
-            keyboard.OpenCommand.Execute(digit.ToString());
+            keyboard.KeyCommand.Execute(digit.ToString());
     }
 
     static void Tap(string text)

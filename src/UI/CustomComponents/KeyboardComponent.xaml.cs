@@ -6,11 +6,11 @@ namespace MiriRo.UI.CustomComponents;
 public partial class KeyboardComponent : Grid
 {
     /// <summary>
-    /// TwoWay mode lets a binding on OpenCommand flow either way; the digit buttons bind to it by
+    /// TwoWay mode lets a binding on KeyCommand flow either way; the digit buttons bind to it by
     /// reference to this control.
     /// </summary>
-    public static readonly BindableProperty OpenCommandProperty = BindableProperty.Create(
-        nameof(OpenCommand), typeof(ICommand), typeof(KeyboardComponent), null, BindingMode.TwoWay);
+    public static readonly BindableProperty KeyCommandProperty = BindableProperty.Create(
+        nameof(KeyCommand), typeof(ICommand), typeof(KeyboardComponent), null, BindingMode.TwoWay);
 
     public KeyboardComponent()
     {
@@ -21,9 +21,9 @@ public partial class KeyboardComponent : Grid
     /// Receives the pressed digit as a string parameter "0" to "9"; when null, the digit buttons do
     /// nothing.
     /// </summary>
-    public ICommand OpenCommand
+    public ICommand KeyCommand
     {
-        get => (ICommand)GetValue(OpenCommandProperty);
-        set => SetValue(OpenCommandProperty, value);
+        get => (ICommand)GetValue(KeyCommandProperty);
+        set => SetValue(KeyCommandProperty, value);
     }
 }
