@@ -9,8 +9,8 @@ public partial class TimeCardItemPage : ContentPage {
 	private void InitializeComponent() {
 		ResourceDictionary resources = Application.Current.Resources;
 
-		NameScope scope1 = (NameScope)(NameScope.GetNameScope(this) ?? new NameScope());
-		NameScope.SetNameScope(this, scope1);
+		INameScope nameScope = NameScope.GetNameScope(this) ?? new NameScope();
+		NameScope.SetNameScope(this, nameScope);
 
 		Padding = new OnIdiom<Thickness> { Phone = new Thickness(10, 10, 10, 10), Tablet = new Thickness(25, 10, 25, 10) };
 		SetValue(BackgroundColorProperty, resources["TWGray50"]);
@@ -123,8 +123,7 @@ public partial class TimeCardItemPage : ContentPage {
 		collectionView.SetBinding(SelectableItemsView.SelectionChangedCommandProperty, new Binding("OpenViewAllowanceCommand"));
 		collectionView.SelectionMode = SelectionMode.Single;
 
-		var dataTemplate = CreateAllowanceRequestTemplate();
-		collectionView.ItemTemplate = dataTemplate;
+		collectionView.ItemTemplate = CreateAllowanceRequestTemplate();
 		stackFoot.Children.Add(collectionView);
 
 		borderFoot.Content = stackFoot;
@@ -136,11 +135,11 @@ public partial class TimeCardItemPage : ContentPage {
 			HorizontalOptions = LayoutOptions.Center,
 			Orientation = StackOrientation.Horizontal
 		};
-		var justificationsButton = new Button();
-		justificationsButton.SetBinding(Button.CommandProperty, new Binding("OpenDayDetailsCommand"));
-		justificationsButton.Style = (Style)resources["ButtonPrimary"];
-		justificationsButton.Text = global::MiriRo.Resources.LanguageResource.LanguageResource.DayDetails;
-		stackHolderItem.Children.Add(justificationsButton);
+		var dayDetailsButton = new Button();
+		dayDetailsButton.SetBinding(Button.CommandProperty, new Binding("OpenDayDetailsCommand"));
+		dayDetailsButton.Style = (Style)resources["ButtonPrimary"];
+		dayDetailsButton.Text = global::MiriRo.Resources.LanguageResource.LanguageResource.DayDetails;
+		stackHolderItem.Children.Add(dayDetailsButton);
 		stackHolderMain.Children.Add(stackHolderItem);
 
 		Content = stackHolderMain;
