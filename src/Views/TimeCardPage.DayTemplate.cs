@@ -33,7 +33,7 @@ public partial class TimeCardPage : global::Microsoft.Maui.Controls.ContentPage
 				Orientation = StackOrientation.Horizontal,
 			};
 			var dateLabel = CreateHeaderLabel();
-			// "{0:M}" gives month and day only, and "{0:dddd}" on line 42 gives the full weekday
+			// "{0:M}" gives month and day only, and "{0:dddd}" below gives the full weekday
 			// name, both in the current culture.
 			dateLabel.SetBinding(Label.TextProperty, new Binding("BaseDate", stringFormat: "{0:M}"));
 			dateRow.Children.Add(dateLabel);
