@@ -417,7 +417,7 @@ namespace MiriRo.Helpers
                 return ResultService.ShowPopUp(LanguageResource.MakeSureInternet, "", LanguageResource.OkGotIt, "");
             }
 
-            if (!await ValidadeAutomaticDateTime())
+            if (!await ValidateAutomaticDateTime())
             {
                 return ResultService.ShowPopUp(LanguageResource.NoDateTimeAutoTitle,
                     LanguageResource.NoDateTimeAutoTitleDescription, LanguageResource.OkGotIt, "");
@@ -450,7 +450,7 @@ namespace MiriRo.Helpers
         /// Returns true when automatic time is waived or the check itself throws. A clock-in is
         /// blocked only when manual time is positively detected.
         /// </summary>
-        public static async Task<bool> ValidadeAutomaticDateTime()
+        public static async Task<bool> ValidateAutomaticDateTime()
         {
             try
             {

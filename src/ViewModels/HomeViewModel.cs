@@ -1043,7 +1043,7 @@ public partial class HomeViewModel : BaseViewModel
             Settings.SyncGUID = newGuid.ToString();
 
             // Se configurado, verifica se o aparelho está com o Hora Automática do Android ativo
-            if (! await AttendanceHelper.ValidadeAutomaticDateTime())
+            if (! await AttendanceHelper.ValidateAutomaticDateTime())
                 return;
             
                 // Se estiver configurado, faz foto antes de fazer o registro do ponto
