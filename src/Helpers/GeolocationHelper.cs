@@ -58,7 +58,7 @@ public static class GeolocationHelper
             count = 0;
             // A fix that is valid but not accurate enough is retried up to 5 more times, 100 ms
             // apart.
-            while (!geolocation.HasProblem && !WithinAccurancy(geolocation.Accuracy))
+            while (!geolocation.HasProblem && !WithinAccuracy(geolocation.Accuracy))
             {
                 count++;
                 if (count > 5) 
@@ -72,7 +72,7 @@ public static class GeolocationHelper
 
             if (!geolocation.HasProblem)
             {
-                if (!WithinAccurancy(geolocation.Accuracy))
+                if (!WithinAccuracy(geolocation.Accuracy))
                 {
                     geolocation.HasProblem = true;
                     geolocation.Problem = Enum.GPSError.AccuracyNotAchieved;
@@ -113,7 +113,7 @@ public static class GeolocationHelper
         }
     }
 
-    private static bool WithinAccurancy(double accuracy)
+    private static bool WithinAccuracy(double accuracy)
     {
         // Accuracy only matters when GPS precision blocks attendance and AllowNoGPS is off;
         // otherwise any accuracy passes.
