@@ -23,11 +23,11 @@ namespace MiriRo.Controllers
 
                 if (!CacheHelper.IsExpired(key, employeeID) && !refreshCache) return compTimeCached ?? new CompTimeModel { HasCompTime = false };
 
-                var resultLastOvertime = await RestService.GetAsync<CompTimeModel>($"{AppConfig.URICompTime}/{employeeID}");
-                if (resultLastOvertime.IsSuccess)
+                var resultCompTime = await RestService.GetAsync<CompTimeModel>($"{AppConfig.URICompTime}/{employeeID}");
+                if (resultCompTime.IsSuccess)
                 {
-                    CacheHelper.SaveCache(resultLastOvertime.Value, key, employeeID, 12);
-                    return resultLastOvertime.Value;
+                    CacheHelper.SaveCache(resultCompTime.Value, key, employeeID, 12);
+                    return resultCompTime.Value;
                 }
 
                 return compTimeCached ?? new CompTimeModel { HasCompTime = false };
