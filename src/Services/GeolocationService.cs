@@ -18,10 +18,10 @@ public static class GeolocationService
         {
             // High accuracy with a 10 second cap; a timeout that yields no fix falls through to
             // the null check below.
-            var Request = new GeolocationRequest(GeolocationAccuracy.High, TimeSpan.FromSeconds(10));
-            var Location = await Geolocation.Default.GetLocationAsync(Request);
+            var request = new GeolocationRequest(GeolocationAccuracy.High, TimeSpan.FromSeconds(10));
+            var location = await Geolocation.Default.GetLocationAsync(request);
 
-            if(Location == null)
+            if(location == null)
             {
                 // A null location is reported as OtherException, so callers cannot tell it apart
                 // from an unexpected failure.
@@ -30,7 +30,7 @@ public static class GeolocationService
 
             // Mock-provider fixes are rejected before coordinates are copied, so a faked position
             // never reaches the caller.
-            if (Location.IsFromMockProvider)
+            if (location.IsFromMockProvider)
             {
                 return new GeolocationModel { HasProblem = true, IsFake = true, Problem = GPSError.FakeGPS };
             }
@@ -38,9 +38,9 @@ public static class GeolocationService
             // imprecise rather than exact.
             return new GeolocationModel()
             {
-                Latitude = Location.Latitude,
-                Longitude = Location.Longitude,
-                Accuracy = (int)(Location.Accuracy ?? 9999),
+                Latitude = location.Latitude,
+                Longitude = location.Longitude,
+                Accuracy = (int)(location.Accuracy ?? 9999),
                 HasProblem = false,
                 Problem = GPSError.None
             };
