@@ -15,28 +15,28 @@ public static class SnackbarHelper
     {
         Microsoft.Maui.ApplicationModel.MainThread.BeginInvokeOnMainThread(async () =>
         {
-            var bga = "TWSuccess200";
-            var bgb = "TWSuccess700";
-            var bga2 = Colors.GreenYellow;
-            var bga3 = Colors.DarkGreen;
+            var backgroundKey = "TWSuccess200";
+            var textKey = "TWSuccess700";
+            var backgroundFallback = Colors.GreenYellow;
+            var textFallback = Colors.DarkGreen;
 
 
             if (alert)
             {
-                bga = "TWError200";
-                bga2 = Colors.Red;
-                bgb = "TWError700";
-                bga3 = Colors.White;
+                backgroundKey = "TWError200";
+                backgroundFallback = Colors.Red;
+                textKey = "TWError700";
+                textFallback = Colors.White;
             }
 
             var options = new SnackbarOptions
             {
                 BackgroundColor =
-                    (Color)(Microsoft.Maui.Controls.Application.Current?.Resources[bga] ??
-                            bga2),
+                    (Color)(Microsoft.Maui.Controls.Application.Current?.Resources[backgroundKey] ??
+                            backgroundFallback),
                 TextColor =
-                    (Color)(Microsoft.Maui.Controls.Application.Current?.Resources[bgb] ??
-                            bga3),
+                    (Color)(Microsoft.Maui.Controls.Application.Current?.Resources[textKey] ??
+                            textFallback),
                 ActionButtonTextColor = Colors.Yellow,
                 CornerRadius = new CornerRadius(10),
                 Font = Microsoft.Maui.Font.SystemFontOfSize(18)
