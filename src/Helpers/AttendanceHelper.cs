@@ -202,21 +202,21 @@ namespace MiriRo.Helpers
             }
 
             // The second exit is used when present; otherwise the first.
-            var out1 = lRule.Out2 ?? lRule.Out1;
-            if (out1 == null)
+            var lastExit = lRule.Out2 ?? lRule.Out1;
+            if (lastExit == null)
             {
                 return today.Add(lNextDay);
             }
 
             // An exit before midnight ends on the same day, so only the next-day time applies.
-            if (out1.Value < TimeSpan.FromDays(1))
+            if (lastExit.Value < TimeSpan.FromDays(1))
             {
                 return today.Add(lNextDay);
             }
 
             // An exit past midnight gets four hours of slack. For example, an exit of 1.02:00
             // (2:00 the next day) plus 4h gives 30h, minus one day gives today at 06:00.
-            var lAddHours = out1.Value.Add(new TimeSpan(4, 0, 0));
+            var lAddHours = lastExit.Value.Add(new TimeSpan(4, 0, 0));
             return today.Add(lAddHours.Subtract(TimeSpan.FromDays(1)));
         }
 
