@@ -151,7 +151,7 @@ namespace MiriRo.Controllers
                 {
                     // Status 2 is Pending in EmployeeSignatureStatus; Find returns the first
                     // match, which is the most recent because of the descending sort.
-                    return timeCards.Find(w => w.EmployeeSignatureStatusID == 2);
+                    return timeCards.Find(w => w.EmployeeSignatureStatusID == (int)Enum.EmployeeSignatureStatus.Pending);
                 }
 
                 return null;

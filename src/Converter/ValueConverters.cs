@@ -107,8 +107,8 @@ namespace MiriRo.Converter
     {
         public object Convert(object? value, Type targetType, object? parameter, CultureInfo culture) => value switch
         {
-            2 => "\uF017",
-            3 => "\uF00C",
+            (int)Enum.EmployeeSignatureStatus.Pending => "\uF017",
+            (int)Enum.EmployeeSignatureStatus.Signed => "\uF00C",
             _ => ""
         };
 

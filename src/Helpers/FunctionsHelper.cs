@@ -189,8 +189,8 @@ public static class FunctionsHelper
     {
         return employeeSignatureStatusID switch
         {
-            2 => "resource://MiriRo.SvgImages.Awaiting.svg",
-            3 => "resource://MiriRo.SvgImages.Approved.svg",
+            (int)Enum.EmployeeSignatureStatus.Pending => "resource://MiriRo.SvgImages.Awaiting.svg",
+            (int)Enum.EmployeeSignatureStatus.Signed => "resource://MiriRo.SvgImages.Approved.svg",
             _ => ""
         };
     }
