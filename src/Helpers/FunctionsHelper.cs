@@ -200,13 +200,13 @@ public static class FunctionsHelper
         var response = "";
         switch (payrollApprovalStatusID)
         {
-            case 1:
+            case (int)Enum.PayrollApprovalStatus.Pendente:
                 response = Resources.LanguageResource.LanguageResource.ApproveStatusPending;
                 break;
-            case 2:
+            case (int)Enum.PayrollApprovalStatus.Aprovado:
                 response = Resources.LanguageResource.LanguageResource.ApproveStatusApproved;
                 break;
-            case 3:
+            case (int)Enum.PayrollApprovalStatus.Reprovado:
                 response = Resources.LanguageResource.LanguageResource.ApproveStatusDisapproved;
                 break;
         }
