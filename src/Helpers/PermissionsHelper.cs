@@ -18,7 +18,7 @@ public static class PermissionsHelper
             // Check location permission
             var locationStatus = await CheckLocationAsync();
             // 3 is the "granted" code shared by the Check*Async methods.
-            if (locationStatus != 3)
+            if (locationStatus != (int)PermissionStatus.Granted)
             {
                 var result = await RequestLocationAsync();
                 if (result != PermissionStatus.Granted)
@@ -27,7 +27,7 @@ public static class PermissionsHelper
 
             // Check camera permission
             var cameraStatus = await CheckCameraAsync();
-            if (cameraStatus != 3)
+            if (cameraStatus != (int)PermissionStatus.Granted)
             {
                 var cameraResult = await RequestCameraAsync();
                 if (cameraResult == false)
@@ -41,7 +41,7 @@ public static class PermissionsHelper
 
             // Check phone permission
             var phoneStatus = await CheckPhoneAsync();
-            if (phoneStatus != 3)
+            if (phoneStatus != (int)PermissionStatus.Granted)
             {
                 var phoneResult = await RequestPhoneAsync();
                 if (phoneResult == false)
@@ -69,7 +69,7 @@ public static class PermissionsHelper
         try
         {
             var cameraStatus = await Permissions.CheckStatusAsync<Permissions.Camera>();
-            if (cameraStatus == PermissionStatus.Denied) return 1;
+            if (cameraStatus == PermissionStatus.Denied) return (int)PermissionStatus.Denied;
             if (cameraStatus != PermissionStatus.Granted) return 0;
         }
         catch (Exception EX)
@@ -81,7 +81,7 @@ public static class PermissionsHelper
             MonitorHelper.TrackError(EX, additionalData);
         }
 
-        return 3;
+        return (int)PermissionStatus.Granted;
     }
 
     /// <summary>
@@ -94,7 +94,7 @@ public static class PermissionsHelper
         {
             var storageReadStatus = await Permissions.CheckStatusAsync<Permissions.StorageRead>();
             await Permissions.CheckStatusAsync<Permissions.StorageWrite>();
-            if (storageReadStatus == PermissionStatus.Denied) return 1;
+            if (storageReadStatus == PermissionStatus.Denied) return (int)PermissionStatus.Denied;
             if (storageReadStatus != PermissionStatus.Granted) return 0;
         }
         catch (Exception EX)
@@ -106,7 +106,7 @@ public static class PermissionsHelper
             MonitorHelper.TrackError(EX, additionalData);
         }
 
-        return 3;
+        return (int)PermissionStatus.Granted;
     }
 
     /// <summary>
@@ -117,7 +117,7 @@ public static class PermissionsHelper
         try
         {
             var locationStatus = await Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>();
-            if (locationStatus == PermissionStatus.Denied) return 1;
+            if (locationStatus == PermissionStatus.Denied) return (int)PermissionStatus.Denied;
             if (locationStatus != PermissionStatus.Granted) return 2;
         }
         catch (Exception EX)
@@ -127,10 +127,10 @@ public static class PermissionsHelper
                 { nameof(Settings.EmployeeID), Settings.EmployeeID.ToString() }
             };
             MonitorHelper.TrackError(EX, additionalData);
-            return 1;
+            return (int)PermissionStatus.Denied;
         }
 
-        return 3;
+        return (int)PermissionStatus.Granted;
     }
 
     /// <summary>
@@ -141,7 +141,7 @@ public static class PermissionsHelper
         try
         {
             var phoneStatus = await Permissions.CheckStatusAsync<Permissions.Phone>();
-            if (phoneStatus == PermissionStatus.Denied) return 1;
+            if (phoneStatus == PermissionStatus.Denied) return (int)PermissionStatus.Denied;
             if (phoneStatus != PermissionStatus.Granted) return 2;
         }
         catch (Exception EX)
@@ -151,10 +151,10 @@ public static class PermissionsHelper
                 { nameof(Settings.EmployeeID), Settings.EmployeeID.ToString() }
             };
             MonitorHelper.TrackError(EX, additionalData);
-            return 1;
+            return (int)PermissionStatus.Denied;
         }
 
-        return 3;
+        return (int)PermissionStatus.Granted;
     }
 
 
