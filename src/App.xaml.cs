@@ -116,8 +116,7 @@ public partial class App : Application
 
     protected override Window CreateWindow(IActivationState activationState)
     {
-        var window = new Window(new AppShell());
-        return window;
+        return new Window(new AppShell());
     }
 
     private static void MethodDEBUG()

@@ -15,8 +15,7 @@ namespace MiriRo.Converter
         {
             if (value is int)
             {
-                int iApproveStatus = (int)value;
-                switch ((Enum.ApproveStatus)iApproveStatus)
+                switch ((Enum.ApproveStatus)(int)value)
                 {
                     case Enum.ApproveStatus.Pending:
                         // Throws if the key is missing from the application resources, since the

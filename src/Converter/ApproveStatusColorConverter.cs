@@ -19,14 +19,12 @@ namespace MiriRo.Converter
             if (value is Enum.ApproveStatus)
             {
                 // Valor é do tipo Enum.ApproveStatus
-                var enumValue = (Enum.ApproveStatus)value;
-                approveStatus = enumValue;
+                approveStatus = (Enum.ApproveStatus)value;
             }
             else if (value is int)
             {
                 // Valor é do tipo int, converter para Enum.ApproveStatus
-                var intValue = (int)value;
-                approveStatus = (Enum.ApproveStatus)intValue;
+                approveStatus = (Enum.ApproveStatus)(int)value;
             }
             else
             {

@@ -12,8 +12,7 @@ namespace MiriRo.Converter
         {
             if (value is int)
             {
-                int iApproveStatus = (int)value;
-                switch ((Enum.ApproveStatus)iApproveStatus)
+                switch ((Enum.ApproveStatus)(int)value)
                 {
                     case Enum.ApproveStatus.None:
                         return "Marcação inserida";

@@ -238,8 +238,7 @@ namespace MiriRo.Data
         {
             lock (locker)
             {
-                var me = database.Table<ActivationModel>().FirstOrDefault();
-                return me;
+                return database.Table<ActivationModel>().FirstOrDefault();
             }
         }
 

@@ -39,8 +39,6 @@ public class TranslateExtension : IMarkupExtension<BindingBase>
             if (string.IsNullOrEmpty(text))
                 return text;
 
-            var currentCulture = Thread.CurrentThread.CurrentUICulture;
-
             string returno = Resources.LanguageResource.LanguageResource.ResourceManager.GetString(text, Resources.LanguageResource.LanguageResource.Culture)!;
 
             if (!string.IsNullOrEmpty(returno))
