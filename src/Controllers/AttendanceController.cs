@@ -171,8 +171,6 @@ namespace MiriRo.Controllers
         {
             await semaphoreUploadAsync.WaitAsync();
 
-            AttendanceModel attendandeLog;
-
             try
             {
                 if (ActivationHelper.IsDemo()) return;
@@ -195,8 +193,6 @@ namespace MiriRo.Controllers
                             attendance.Offline = true;
                         }
 
-                        attendandeLog = attendance;
-
                         try
                         {
                             var resultAttendance = await RestService.PostAsync(attendance, AppConfig.URIRegisterAttendanceV2);
@@ -211,16 +207,16 @@ namespace MiriRo.Controllers
                             Dictionary<string, string> dicExceptionAttendence = new()
                             {
                                 { "Erro", ex2.Message },
-                                { "EmployeeID", attendandeLog.EmployeeID.ToString() },
-                                { "BaseDate", attendandeLog.BaseDate.ToString() },
-                                { "EventDateTime", attendandeLog.EventDateTime.ToString() },
-                                { "TimeZone", $"{attendandeLog.TimeZone}" },
-                                { "ApproveStatusID", $"{attendandeLog.ApproveStatusID}" },
-                                { "WorkerReason", $"{attendandeLog.WorkerReason}" },
+                                { "EmployeeID", attendance.EmployeeID.ToString() },
+                                { "BaseDate", attendance.BaseDate.ToString() },
+                                { "EventDateTime", attendance.EventDateTime.ToString() },
+                                { "TimeZone", $"{attendance.TimeZone}" },
+                                { "ApproveStatusID", $"{attendance.ApproveStatusID}" },
+                                { "WorkerReason", $"{attendance.WorkerReason}" },
 
-                                { "Lat", $"{attendandeLog.Latitude}" },
-                                { "Lon", $"{attendandeLog.Longitude}" },
-                                { "Accur", $"{attendandeLog.Accuracy}" }
+                                { "Lat", $"{attendance.Latitude}" },
+                                { "Lon", $"{attendance.Longitude}" },
+                                { "Accur", $"{attendance.Accuracy}" }
                             };
                             MonitorHelper.TrackError(ex2, dicExceptionAttendence);
                         }
