@@ -48,9 +48,9 @@ public class TranslateExtension : IMarkupExtension<BindingBase>
 
             return text;
         }
-        catch (Exception xx)
+        catch (Exception ex)
         {
-            Console.WriteLine("ERRO TRADUTOR DE TEXTOS:\nPALAVRA: " + text + "\nNão foi encontrada...\n" + xx.Message);
+            Console.WriteLine("ERRO TRADUTOR DE TEXTOS:\nPALAVRA: " + text + "\nNão foi encontrada...\n" + ex.Message);
             return text;
         }
     }
