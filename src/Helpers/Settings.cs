@@ -8,7 +8,7 @@ namespace MiriRo.Helpers;
 /// </summary>
 public static class Settings
 {
-    #region Custothm Settings
+    #region Custom Settings
 
     public static bool NeedAnnotation
     {
