@@ -189,8 +189,8 @@ public static class FunctionsHelper
     {
         return employeeSignatureStatusID switch
         {
-            2 => "resource://MiriRo.SvgImages.Awaiting.svg",
-            3 => "resource://MiriRo.SvgImages.Approved.svg",
+            (int)Enum.EmployeeSignatureStatus.Pending => "resource://MiriRo.SvgImages.Awaiting.svg",
+            (int)Enum.EmployeeSignatureStatus.Signed => "resource://MiriRo.SvgImages.Approved.svg",
             _ => ""
         };
     }
@@ -200,13 +200,13 @@ public static class FunctionsHelper
         var response = "";
         switch (payrollApprovalStatusID)
         {
-            case 1:
+            case (int)Enum.PayrollApprovalStatus.Pendente:
                 response = Resources.LanguageResource.LanguageResource.ApproveStatusPending;
                 break;
-            case 2:
+            case (int)Enum.PayrollApprovalStatus.Aprovado:
                 response = Resources.LanguageResource.LanguageResource.ApproveStatusApproved;
                 break;
-            case 3:
+            case (int)Enum.PayrollApprovalStatus.Reprovado:
                 response = Resources.LanguageResource.LanguageResource.ApproveStatusDisapproved;
                 break;
         }

@@ -39,8 +39,6 @@ public class TranslateExtension : IMarkupExtension<BindingBase>
             if (string.IsNullOrEmpty(text))
                 return text;
 
-            var currentCulture = Thread.CurrentThread.CurrentUICulture;
-
             string returno = Resources.LanguageResource.LanguageResource.ResourceManager.GetString(text, Resources.LanguageResource.LanguageResource.Culture)!;
 
             if (!string.IsNullOrEmpty(returno))
@@ -50,9 +48,9 @@ public class TranslateExtension : IMarkupExtension<BindingBase>
 
             return text;
         }
-        catch (Exception xx)
+        catch (Exception ex)
         {
-            Console.WriteLine("ERRO TRADUTOR DE TEXTOS:\nPALAVRA: " + text + "\nNão foi encontrada...\n" + xx.Message);
+            Console.WriteLine("ERRO TRADUTOR DE TEXTOS:\nPALAVRA: " + text + "\nNão foi encontrada...\n" + ex.Message);
             return text;
         }
     }
