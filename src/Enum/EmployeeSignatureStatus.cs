@@ -1,7 +1,7 @@
 namespace MiriRo.Enum;
 
 /// <summary>
-/// GetPendingSign compares against the number 2, so keep Pending equal to 2.
+/// GetPendingSign finds the card to sign by Pending, which is 2.
 /// </summary>
 public enum EmployeeSignatureStatus
 {
